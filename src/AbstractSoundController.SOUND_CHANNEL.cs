@@ -1,0 +1,12 @@
+/// <summary>
+/// Each member has a fixed integer, so appending keeps existing channel numbers valid.
+/// </summary>
+public enum SOUND_CHANNEL
+{
+    // Fields
+    ENGINE = 0,
+    SKIDS = 1,
+    OFFROAD = 2,
+    NOS = 3,
+    FAF = 4
+}
