@@ -1,0 +1,169 @@
+// Stands in for the Unity player: loads the menu level, runs frames of 1/30 s and feeds the game
+// touches, keys and tilt through the engine stand-in's Input, one command a line:
+//   tap NAME    a touch down and up over sprite NAME (of the focused screen first)
+//   tapat X Y   the same at a screen point, in pixels from the top left
+//   key NAME    a key press (Escape is the device's back key)
+//   tilt X Y    the accelerometer
+//   wait S      runs S seconds of frames
+//   show        prints the screen as text
+// Usage: Host [--prefs FILE] [SCRIPT]   (commands from SCRIPT, or else from standard input)
+using System;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using UnityEngine;
+using Drakkar;
+using Drakkar.TextBox;
+
+static class Program
+{
+	const float FRAME = 1 / 30f;
+
+	static int Main(string[] args)
+	{
+		string script = null;
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (args[i] == "--prefs") PlayerPrefs.FilePath = args[++i];
+			else script = args[i];
+		}
+		Application.SceneBuilder = Scenes.Build;
+		Application.LoadNow(GameManager_SC.MainMenuLevel);
+		Frames.Step(FRAME);
+		TextReader input = script == null ? Console.In : File.OpenText(script);
+		string line;
+		while (!Application.quitRequested && (line = input.ReadLine()) != null)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) continue;
+			Console.WriteLine("> " + line);
+			string error = Run(line);
+			if (error != null) Console.WriteLine("! " + error);
+		}
+		return 0;
+	}
+
+	public static string Run(string line)
+	{
+		string[] w = line.Split(' ', 2);
+		string arg = w.Length > 1 ? w[1].Trim() : "";
+		switch (w[0])
+		{
+		case "tap":
+			DrakkarSprite s = Find(arg);
+			if (s == null) return "no sprite " + arg + " on screen";
+			Rect a = s.Area;
+			Tap(a.x + a.width / 2, a.y + a.height / 2);
+			return null;
+		case "tapat":
+			float[] p = Numbers(arg);
+			Tap(p[0], p[1]);
+			return null;
+		case "key":
+			KeyCode k;
+			if (!Enum.TryParse(arg, true, out k)) return "no key " + arg;
+			Input.PressKey(k);
+			Wait(2 * FRAME);
+			return null;
+		case "tilt":
+			float[] t = Numbers(arg);
+			Input.acceleration = new Vector3(t[0], t[1], 0);
+			return null;
+		case "wait":
+			Wait(Numbers(arg)[0]);
+			return null;
+		case "show":
+			Console.Write(Show());
+			return null;
+		}
+		return "unknown command " + w[0];
+	}
+
+	static float[] Numbers(string s)
+	{
+		return Array.ConvertAll(s.Split(' ', StringSplitOptions.RemoveEmptyEntries), x => float.Parse(x, CultureInfo.InvariantCulture));
+	}
+
+	static void Wait(float seconds)
+	{
+		for (int i = 0; i < Mathf.RoundToInt(seconds / FRAME) && !Application.quitRequested; i++) Frames.Step(FRAME);
+	}
+
+	static void Tap(float x, float y)
+	{
+		Vector2 at = new Vector2(x, Screen.height - y);
+		Input.SetTouch(at, TouchPhase.Began);
+		Frames.Step(FRAME);
+		Input.SetTouch(at, TouchPhase.Ended);
+		Wait(2 * FRAME);
+	}
+
+	static DrakkarSprite Find(string name)
+	{
+		DrakkarSprite found = null;
+		foreach (DrakkarGUI gui in D_DrakkarGUI.Table.Values)
+		{
+			DrakkarSprite s = gui ? gui.GetSprite(name) : null;
+			if (s != null && s.Shown && (found == null || gui.Focus)) found = s;
+		}
+		return found;
+	}
+
+	public static string Show()
+	{
+		StringBuilder o = new StringBuilder();
+		o.AppendLine("level " + Application.loadedLevelName + ", " + Time.realtimeSinceStartup.ToString("0.0") + " s");
+		foreach (DrakkarGUI gui in D_DrakkarGUI.Table.Values)
+		{
+			if (!gui || !gui.Visible) continue;
+			o.AppendLine("screen " + gui.name + (gui.Focus ? " (focus)" : ""));
+			foreach (DrakkarSprite s in gui.SpriteTable.Values)
+			{
+				if (!s.Shown) continue;
+				o.Append("  " + s.name);
+				if (s.Text != "") o.Append(" \"" + s.Text.Replace("\n", " ") + "\"");
+				if (s.button) o.Append(" [button]");
+				if (s.IsSelectedByDriver()) o.Append(" [selected]");
+				if (s.State != 0) o.Append(" state " + s.State);
+				if (s.slider) o.Append(" value " + s.Value.ToString("0.00"));
+				if (s.alpha != 1) o.Append(" alpha " + s.alpha.ToString("0.00"));
+				if (s.Area.x != s.rect.x) o.Append(" at " + s.Area.x.ToString("0"));
+				o.AppendLine();
+			}
+		}
+		foreach (GameObject go in Frames.All)
+		{
+			if (!go.activeInHierarchy) continue;
+			StateMachine m = go.GetComponent<StateMachine>();
+			if (m) o.AppendLine("machine " + go.name + ": " + StateName(m));
+			foreach (AudioSource a in go.GetComponents<AudioSource>())
+				if (a.isPlaying && a.clip != null)
+					o.AppendLine("sound " + go.name + ": " + a.clip.name + " at " + a.volume.ToString("0.00") + (a.paused ? " (paused)" : ""));
+			TrackIconGenerator icon = go.GetComponent<TrackIconGenerator>();
+			if (icon && Mathf.Abs(go.transform.position.x) < Screen.width / 2) o.AppendLine("icon " + go.name + ":" + Parts(go.transform));
+		}
+		return o.ToString();
+	}
+
+	internal static string StateName(StateMachine m)
+	{
+		Type states = m.GetType().GetNestedType("STATES");
+		return m.CurrentState < 0 ? "-" : states == null ? m.CurrentState.ToString() : Enum.GetName(states, m.CurrentState);
+	}
+
+	// The icon's active parts: texts as name=text, others by name.
+	static string Parts(Transform t)
+	{
+		StringBuilder o = new StringBuilder();
+		for (int i = 0; i < t.childCount; i++)
+		{
+			Transform c = t.GetChild(i);
+			if (!c.gameObject.activeSelf) continue;
+			CCText text = c.GetComponent<CCText>();
+			if (text) o.Append(" " + c.gameObject.name + "=" + text.Text);
+			else if (c.childCount > 0) o.Append(" " + c.gameObject.name + Parts(c));
+			else if (!c.GetComponent<Renderer>() && !c.GetComponent<QuadMapper>()) o.Append(" " + c.gameObject.name);
+		}
+		return o.ToString();
+	}
+}

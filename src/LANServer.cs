@@ -1,0 +1,7 @@
+/// <summary>
+/// A LAN game heard by UDPClient.
+/// </summary>
+public class LANServer
+{
+	public string ip;
+}

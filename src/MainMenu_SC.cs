@@ -1,0 +1,83 @@
+using UnityEngine;
+using Drakkar;
+
+public class MainMenu_SC : State_Controller
+{
+	public static MainMenu_SC instance;
+
+	public SoundFX Music;
+	public SoundFX Click;
+	public GameObject MainMenuGroup;
+	public GameObject CustomizationGroup;
+	public GameObject LevelGroup;
+	public LayerMask GUIMask;
+	public WeatherManager fogManager;
+	/// <summary>The track icons, one a track in order, six to a page.</summary>
+	public TrackIconGenerator[] iconList;
+
+	internal AudioManager audioM;
+	internal NetworkView NView;
+	internal Scroll2DViewport levelScroller;
+	internal Vector2 oldTouch;
+	internal float tutorialTime;
+	internal bool IStartedGCGame;
+	internal System.Action deselectTrack;
+
+	bool panelReady;
+
+	public void PlayClick()
+	{
+		audioM.PlaySound(Click, 1);
+	}
+
+	/// <summary>Builds every icon the first time, then only refreshes them.</summary>
+	public void SetupLevelPanel()
+	{
+		for (int i = 0; i < iconList.Length; i++)
+			iconList[i].Setup(i, panelReady);
+		panelReady = true;
+	}
+
+	/// <summary>
+	/// The first track is always open; each other one opens once the track before it has a cup:
+	/// a podium place, or the win where a boss races.
+	/// </summary>
+	public void CheckUnlockedLevels()
+	{
+		for (int i = 1; i < Player.LockedTracks.Lenght; i++)
+		{
+			int best = Player.BossList[i - 1].BossPresent ? 0 : 2;
+			Player.LockedTracks[i] = Player.TrackPosition[i - 1] > best;
+		}
+	}
+
+	public void SelectLevelPage(int page)
+	{
+		int pages = Mathf.CeilToInt(iconList.Length / 6.0f);
+		D_DrakkarGUI.Table["SelectLevelGUI"].GetSprite("Page").SetText((page + 1) + "/" + pages);
+	}
+
+	public void StartLANServer()
+	{
+	}
+
+	public void Disconnect()
+	{
+	}
+
+	public void StartGCGame()
+	{
+	}
+
+	public void GPGAuthenticaticate()
+	{
+	}
+
+	public void PopulateOpCodes()
+	{
+	}
+
+	public void ProcessGPGMessages()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A missile in flight.
+/// </summary>
+public class Missile : MonoBehaviour
+{
+}

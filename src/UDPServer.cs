@@ -1,0 +1,9 @@
+/// <summary>
+/// Announces a LAN game.
+/// </summary>
+public static class UDPServer
+{
+	public static void Quit()
+	{
+	}
+}

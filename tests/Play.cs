@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Drakkar;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the game as the host does and drives it with the host's own commands.</summary>
+static class Play
+{
+	public static string Prefs;
+
+	/// <summary>The menu level on the given save, or on a new one.</summary>
+	public static void Start(string prefs = null)
+	{
+		Prefs = PlayerPrefs.FilePath = prefs ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
+		Player.Reset();
+		DrakkarTime.SetPause(false);
+		Application.SceneBuilder = Scenes.Build;
+		Application.LoadNow(GameManager_SC.MainMenuLevel);
+		Frames.Step(1 / 30f);
+	}
+
+	public static void Do(params string[] commands)
+	{
+		foreach (string c in commands) Assert.Null(Program.Run(c));
+	}
+
+	public static string Screen { get { return Program.Show(); } }
+
+	public static string State(string obj)
+	{
+		foreach (GameObject go in Frames.All)
+			if (go.name == obj && go.GetComponent<StateMachine>()) return Program.StateName(go.GetComponent<StateMachine>());
+		return null;
+	}
+
+	public static DrakkarSprite Sprite(string gui, string sprite) { return D_DrakkarGUI.Table[gui].GetSprite(sprite); }
+}
