@@ -6,14 +6,14 @@ using Drakkar.TextBox;
 /// The objects of each level, as the editor's scene files would hold them: the real components,
 /// their inspector fields linked, their data from Resources.
 /// </summary>
-public static class Scenes
+public static partial class Scenes
 {
 	const int GUI_LAYER = 8;
 
 	public static void Build(string level)
 	{
 		if (level == GameManager_SC.MainMenuLevel) Menu();
-		else Gui("LoadingGUI").gameObject.AddComponent<LoadingManager>();
+		else Race();
 	}
 
 	public static void Menu()
