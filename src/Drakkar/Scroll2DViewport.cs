@@ -18,7 +18,8 @@ namespace Drakkar
 			SelectedFraction.y += y;
 		}
 
-		void Update()
+		// After the frame's updates, so that it shows the page they chose.
+		void LateUpdate()
 		{
 			if (DrakkarInput.IsDragging()) SelectedFraction.x -= DrakkarInput.drag.x / PageWidth;
 			if (DrakkarInput.GetTouchUp()) SelectedFraction.x = Mathf.Floor(SelectedFraction.x + 0.5f);
