@@ -6,7 +6,8 @@
 //   tilt X Y    the accelerometer
 //   wait S      runs S seconds of frames
 //   show        prints the screen as text
-// Usage: Host [--prefs FILE] [SCRIPT]   (commands from SCRIPT, or else from standard input)
+// Usage: Host [--prefs FILE] [--realtime] [SCRIPT]   (commands from SCRIPT, or else from standard
+// input; --realtime runs the frames at the pace of the clock, as two hosts on a LAN need)
 using System;
 using System.Globalization;
 using System.IO;
@@ -18,6 +19,7 @@ using Drakkar.TextBox;
 static class Program
 {
 	const float FRAME = 1 / 30f;
+	static bool realTime;
 
 	static int Main(string[] args)
 	{
@@ -25,6 +27,7 @@ static class Program
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--prefs") PlayerPrefs.FilePath = args[++i];
+			else if (args[i] == "--realtime") realTime = true;
 			else script = args[i];
 		}
 		Application.SceneBuilder = Scenes.Build;
@@ -86,7 +89,11 @@ static class Program
 
 	static void Wait(float seconds)
 	{
-		for (int i = 0; i < Mathf.RoundToInt(seconds / FRAME) && !Application.quitRequested; i++) Frames.Step(FRAME);
+		for (int i = 0; i < Mathf.RoundToInt(seconds / FRAME) && !Application.quitRequested; i++)
+		{
+			Frames.Step(FRAME);
+			if (realTime) System.Threading.Thread.Sleep((int)(FRAME * 1000));
+		}
 	}
 
 	static void Tap(float x, float y)

@@ -66,13 +66,21 @@ public class CustomizeCar : MonoBehaviour
 			Player.SaveGame.Customization.CopyFrom(Car.Customization);
 			Player.Save();
 			gui.Focus = false;
-			if (Player.BossList[Player.SaveGame.CurrentLevel].BossPresent)
+			// A two-player client waits for the server's track; the boss preview is single player.
+			if (Player.Multiplayer && !Player.isServer)
+			{
+				gui.HideWithAnim();
+				MainMenu_SC.instance.Get_Msg("waitForServer");
+			}
+			else if (!Player.Multiplayer && Player.BossList[Player.SaveGame.CurrentLevel].BossPresent)
 			{
 				MainMenu_SC.instance.Get_Msg("showBoss");
 			}
 			else
 			{
 				gui.HideWithAnim();
+				if (Player.Multiplayer)
+					MainMenu_SC.instance.NView.RPC("LoadMap", RPCMode.Others, Player.SaveGame.CurrentLevel);
 				Player.LoadLevelFromPlayer = true;
 				LoadingManager.Show(ResourcesList.GetMapNameFromTrack(Player.SaveGame.CurrentLevel));
 			}

@@ -24,6 +24,7 @@ public class MainMenu_SC : State_Controller
 	internal System.Action deselectTrack;
 
 	bool panelReady;
+	readonly System.Collections.Generic.Dictionary<byte, string> opCodes = new System.Collections.Generic.Dictionary<byte, string>();
 
 	public void PlayClick()
 	{
@@ -57,27 +58,56 @@ public class MainMenu_SC : State_Controller
 		D_DrakkarGUI.Table["SelectLevelGUI"].GetSprite("Page").SetText((page + 1) + "/" + pages);
 	}
 
+	/// <summary>This player is the server: it takes the connection and announces the game.</summary>
 	public void StartLANServer()
 	{
+		Player.isServer = true;
+		Network.InitializeServer(1, 25500, false);
+		UDPServer.Create();
 	}
 
 	public void Disconnect()
 	{
+		if (Player.GCMultiplayer)
+			PlayGameServices.leaveRoom();
+		Network.Disconnect();
+		Player.Connected = false;
+	}
+
+	/// <summary>The server's word to a waiting client: race on this track.</summary>
+	[RPC]
+	void LoadMap(int level)
+	{
+		Player.SaveGame.CurrentLevel = level;
+		Player.LoadLevelFromPlayer = false;
+		LoadingManager.Show(ResourcesList.GetMapNameFromTrack(level));
 	}
 
 	public void StartGCGame()
 	{
+		Player.GCMultiplayer = true;
+		PlayGameServices.startMatch(1);
 	}
 
 	public void GPGAuthenticaticate()
 	{
+		PlayGameServices.authenticate();
 	}
 
+	/// <summary>The online messages' first byte names the message this machine gets.</summary>
 	public void PopulateOpCodes()
 	{
+		string[] msgs = { "GCconnected", "GCmatchOK", "disconnected", "forceCustom" };
+		opCodes.Clear();
+		for (int i = 0; i < msgs.Length; i++)
+			opCodes[(byte)i] = msgs[i];
 	}
 
 	public void ProcessGPGMessages()
 	{
+		string msg;
+		foreach (byte[] m in PlayGameServices.receiveMessages())
+			if (m.Length > 0 && opCodes.TryGetValue(m[0], out msg))
+				Get_Msg(msg, this);
 	}
 }

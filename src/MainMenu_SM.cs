@@ -589,8 +589,8 @@ public class MainMenu_SM : StateMachine<MainMenu_SC>
                 UDPClient.Quit ();
                 Player.ClientReady = true;
                 Player.LocalPlayer = 1;
-                Change_State((byte)STATES.CUSTOMIZE);
                 D_DrakkarGUI.currentGUI.Hide();
+                Change_State((byte)STATES.CUSTOMIZE);
                 sc.MainMenuGroup.SetActive(false);
             }
         }

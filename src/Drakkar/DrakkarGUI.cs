@@ -64,7 +64,11 @@ namespace Drakkar
 		public static DrakkarGUI currentGUI;
 		public static Dictionary<string, DrakkarGUI> Table = new Dictionary<string, DrakkarGUI>();
 
-		public static DrakkarSprite SPRITE(string sprite) { return currentGUI.GetSprite(sprite); }
+		/// <summary>A sprite of the current GUI; one it doesn't have is a blank that shows nothing.</summary>
+		public static DrakkarSprite SPRITE(string sprite)
+		{
+			return currentGUI.GetSprite(sprite) ?? new DrakkarSprite { name = sprite, gui = currentGUI, enable = false };
+		}
 	}
 
 	public enum TimeSlices { RealTime, GameTime }
