@@ -16,6 +16,7 @@ public class Car_SC : CustomizableCar
 	public Car_Sounds Sounds = new Car_Sounds();
 	public AI_Sensors Sensors = new AI_Sensors();
 	public GameObject MissileWarning;
+	public bool Boss;
 
 	internal WheelSet WheelSet = new WheelSet();
 	internal Rigidbody _rigidbody;
@@ -48,21 +49,207 @@ public class Car_SC : CustomizableCar
 	internal int stalls;
 	internal int hitCars;
 
-	public bool IsFollowedByCamera() { return false; }
-	public void MSG_LowerEngine() { }
-	public void MSG_PauseSound() { }
-	public void MSG_ResumeSound() { }
-	public void MSG_VolumeSound() { }
-	public void StartGrid() { }
-	public void GUI_Setup() { }
-	public void ConfigureCar() { }
-	public void HandleAnims() { }
-	public void DrivingControls() { }
-	public void DetectDamage() { }
-	public bool DetectStall() { return false; }
+	internal float steering;
+	internal bool bumping;
+
+	void Awake()
+	{
+		_rigidbody = rigidbody;
+	}
+
+	// The wheels run in every state; a car that passes the finish line is told so.
+	void Update()
+	{
+		if (!_rigidbody.isKinematic) WheelSet.Update(this);
+		if (!finished && lengthFromStart >= Builder.Path.Length - Builder.finishChunk.ChunkLength)
+		{
+			finished = true;
+			Get_Msg("finish", this);
+		}
+	}
+
+	public bool IsFollowedByCamera()
+	{
+		return Camera_SC.instance.FollowingPlayerNumber == PlayerNumber;
+	}
+
+	public void MSG_LowerEngine()
+	{
+		defaultEngineVolume = Sounds.EngineRun.Volume * .3F;
+	}
+
+	public void MSG_PauseSound()
+	{
+		foreach (AudioSource a in _audioM.channels)
+			a.Pause();
+	}
+
+	public void MSG_ResumeSound()
+	{
+		foreach (AudioSource a in _audioM.channels)
+			a.UnPause();
+	}
+
+	public void MSG_VolumeSound()
+	{
+		HandleEngineSound();
+	}
+
+	/// <summary>Two by two behind the start line, the first car at the back.</summary>
+	public void StartGrid()
+	{
+		float o;
+		int slot = GameManager_SC.CarsNumber - 1 - PlayerNumber;
+		Vector3 p = Builder.Path.GetPoint(Builder.StartLine - 5 - slot / 2 * 8, out o);
+		_transform.rotation = Quaternion.Euler(0, o, 0);
+		_transform.position = p + _transform.right * (slot % 2 == 0 ? -2 : 2);
+	}
+
+	/// <summary>The boss has its name on the number plate.</summary>
+	public void GUI_Setup()
+	{
+		if (Boss) SetBossTarga();
+	}
+
+	/// <summary>
+	/// The player's skills make the car faster, quicker and surer; an AI car is as good as the
+	/// game's progress and the difficulty make it.
+	/// </summary>
+	public void ConfigureCar()
+	{
+		Engine.Car = this;
+		Skills s = Player.SaveGame.Skills;
+		float speed = s.MaxSpeed, acc = s.Acceleration, grip = s.Grip;
+		if (AI)
+		{
+			DIFFICULTY d = Player.SaveGame.Options.Difficulty;
+			speed = acc = grip = (d == DIFFICULTY.Hard ? Sensors.AiProgressionHardcore : Sensors.AiProgression).Evaluate((float)Player.SaveGame.CurrentLevel / (ResourcesList.instance.Tracks.Length - 1))
+				- (d == DIFFICULTY.Easy ? .25F : 0) + Random.Range(-.1F, .1F);
+		}
+		Engine.MaxSpeed *= 1 + speed * .4F;
+		Engine.Acceleration *= 1 + acc;
+		Engine.Grip += grip * .5F;
+	}
+
+	public void HandleAnims()
+	{
+		// The clips' end: back to running
+		if (canRun && !MonkeyAnim.isPlaying) Get_Msg("idleAnim", this);
+		MonkeyAnim["LTurn"].enabled = canRun && !taunting && steering < -.5F;
+		MonkeyAnim["RTurn"].enabled = canRun && !taunting && steering > .5F;
+	}
+
+	/// <summary>
+	/// The player steers by touch (left or right half of the screen) or tilt; an AI car steers
+	/// round the cars ahead. Either way the car keeps to the road as AutoSteering says and turns as
+	/// far as its grip lets it.
+	/// </summary>
+	public void DrivingControls()
+	{
+		float steer = 0;
+		if (AI)
+			steer = AIControls();
+		else
+		{
+			GameManager_SC gm = GameManager_SC.instance;
+			if (Player.SaveGame.Options.TiltToSteer) steer = DrakkarInput.GetAcceleration(0).x * 2;
+			else if (DrakkarInput.GetTouch()) steer = DrakkarInput.GetPosition().x < Screen.width / 2 ? -1 : 1;
+			gm.s_Taunt.SetEnableButton(!taunting);
+			if (DrakkarInput.Button(gm.s_Taunt, 1, 0))
+			{
+				Params.P1 = Random.Range(0, Taunts.Length);
+				Get_Msg("taunt", this);
+			}
+		}
+
+		// The car steers itself, as much as AutoSteering says, towards the road some way ahead: as
+		// far from its middle as now, moved across by the steer, but on the road.
+		float o, side = Mathf.Clamp(WheelSet.relativeDistanceFromPath + steer * 4, 2 - Builder.Width / 2, Builder.Width / 2 - 2);
+		Vector3 aim = Builder.Path.GetPoint(lengthFromStart + 10 + WheelSet.Velocity * .5F, out o);
+		aim = aim + Quaternion.Euler(0, o, 0) * Vector3.right * side - _transform.position;
+		float auto = Mathf.DeltaAngle(_transform.eulerAngles.y, Mathf.Atan2(aim.x, aim.z) * Mathf.Rad2Deg) / Engine.MaxSteering;
+		steering = Mathf.Lerp(Mathf.Clamp(steer, -1, 1), Mathf.Clamp(auto, -1, 1), Engine.AutoSteering);
+
+		float v = Mathf.Max(WheelSet.Velocity, 1);
+		float grip = Engine.Grip + (Sensors.chasing ? Sensors.ChasingGripBonus : 0);
+		float turn = Mathf.Min(v * Engine.MaxSteering * Mathf.Deg2Rad / 2.5F, grip * 9.81F / v);
+		_transform.Rotate(0, steering * turn * Mathf.Rad2Deg * Time.deltaTime, 0);
+
+		currentMaxVelocity = Engine.MaxSpeed + (Sensors.chasing ? Sensors.ChasingVelocityBonus : 0);
+		WheelSet.accelerationForce = true;
+	}
+
+	float AIControls()
+	{
+		float steer = 0, length = Sensors.FrontLength + WheelSet.Velocity * Sensors.LenghtVelocityIncrement;
+		Sensors.chasing = false;
+		foreach (Car_SC c in Cars)
+		{
+			float d = c.lengthFromStart - lengthFromStart, side = c.WheelSet.relativeDistanceFromPath - WheelSet.relativeDistanceFromPath;
+			if (c == this || d <= 0 || d > length) continue;
+			// A car ahead: chase it, and go round it when it is in the way
+			Sensors.chasing = true;
+			Sensors.chasingTarget = c;
+			Sensors.carFL = side < 0 && side > -2.5F;
+			Sensors.carFR = side >= 0 && side < 2.5F;
+			if (Sensors.carFL || Sensors.carFR) steer = (Sensors.carFL ? 1 : -1) * Mathf.Clamp01(Sensors.AvoidSensitivity / d);
+		}
+		return steer;
+	}
+
+	/// <summary>Running into the car ahead knocks this one aside; it counts as an obstacle hit.</summary>
+	public void DetectDamage()
+	{
+		bool bump = false;
+		foreach (Car_SC c in Cars)
+		{
+			float d = c.lengthFromStart - lengthFromStart, side = WheelSet.relativeDistanceFromPath - c.WheelSet.relativeDistanceFromPath;
+			if (c == this || c.ghosting > 0 || ghosting > 0 || d <= 0 || d > 4 || Mathf.Abs(side) >= 2) continue;
+			_transform.position = _transform.position + _transform.right * ((side < 0 ? -2 : 2) - side);
+			bump = true;
+		}
+		if (bump && !bumping) obstaclesHit++;
+		bumping = bump;
+	}
+
+	/// <summary>Flipped or, three seconds after the last stall, not moving along the road.</summary>
+	public bool DetectStall()
+	{
+		if (canRun) fromLastStall += Time.deltaTime;
+		Vector3 along = Quaternion.Euler(0, Builder.Path.Nodes[WheelSet.pathPosition.lastNode].Orient, 0) * Vector3.forward;
+		return _transform.up.y < .4F || (fromLastStall > 3 && Vector3.Dot(_rigidbody.velocity, along) < 1);
+	}
+
 	public void Missile_Warning() { }
 	public void HandleBonusFX() { }
-	public void HandleEngineSound() { }
-	public void HandleSkidsVolume() { }
-	public void HandleGhosting() { }
+
+	public void HandleEngineSound()
+	{
+		AudioSource a = _audioM.channels[(int)SOUND_CHANNEL.ENGINE];
+		a.pitch = Sounds.EngineSoundCurve.Evaluate(WheelSet.Velocity / Engine.MaxSpeed) + EngineSound;
+		a.volume = defaultEngineVolume * Player.SaveGame.Options.Sfx * (IsFollowedByCamera() ? 1 : .5F);
+	}
+
+	/// <summary>Skids at the start and when turning at the grip's end; the off-road noise off the road.</summary>
+	public void HandleSkidsVolume()
+	{
+		bool moving = WheelSet.Velocity > Engine.SkidsMinimumVelocity;
+		Loop(SOUND_CHANNEL.SKIDS, Sounds.Skids, canRun && (WheelSet.skidTime > 0 || (moving && Mathf.Abs(steering) >= 1)));
+		Loop(SOUND_CHANNEL.OFFROAD, Sounds.Offroad, moving && Mathf.Abs(WheelSet.relativeDistanceFromPath) > Builder.Width / 2);
+	}
+
+	void Loop(SOUND_CHANNEL channel, SoundFX sound, bool on)
+	{
+		AudioSource a = _audioM.channels[(int)channel];
+		if (DrakkarTime.Paused) return;
+		if (on && !a.isPlaying) _audioM.PlaySound(sound, (int)channel);
+		else if (!on && a.isPlaying) _audioM.StopSound((int)channel);
+	}
+
+	/// <summary>A ghost blinks until its time is over.</summary>
+	public void HandleGhosting()
+	{
+		if (ghosting > 0) ghosting -= Time.deltaTime;
+		_transform.FindChild("Body").renderer.enabled = ghosting <= 0 || Mathf.Sin(Time.time * 30) > 0;
+	}
 }
