@@ -164,7 +164,7 @@ public class Car_SC : CustomizableCar
 
 		// The car steers itself, as much as AutoSteering says, towards the road some way ahead: as
 		// far from its middle as now, moved across by the steer, but on the road.
-		float o, side = Mathf.Clamp(WheelSet.relativeDistanceFromPath + steer * 4, 2 - Builder.Width / 2, Builder.Width / 2 - 2);
+		float o, side = Mathf.Clamp(WheelSet.relativeDistanceFromPath + steer * 8, 3 - Builder.Width / 2, Builder.Width / 2 - 3);
 		Vector3 aim = Builder.Path.GetPoint(lengthFromStart + 10 + WheelSet.Velocity * .5F, out o);
 		aim = aim + Quaternion.Euler(0, o, 0) * Vector3.right * side - _transform.position;
 		float auto = Mathf.DeltaAngle(_transform.eulerAngles.y, Mathf.Atan2(aim.x, aim.z) * Mathf.Rad2Deg) / Engine.MaxSteering;
