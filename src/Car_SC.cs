@@ -50,6 +50,7 @@ public class Car_SC : CustomizableCar
 	internal int hitCars;
 
 	internal float steering;
+	internal float bonusTime;
 	internal bool bumping;
 
 	void Awake()
@@ -141,8 +142,8 @@ public class Car_SC : CustomizableCar
 
 	/// <summary>
 	/// The player steers by touch (left or right half of the screen) or tilt; an AI car steers
-	/// round the cars ahead. Either way the car keeps to the road as AutoSteering says and turns as
-	/// far as its grip lets it.
+	/// round the cars ahead. Either way the car keeps to the road as AutoSteering says, turns as
+	/// far as its grip lets it and picks up the bonuses it drives over.
 	/// </summary>
 	public void DrivingControls()
 	{
@@ -170,13 +171,19 @@ public class Car_SC : CustomizableCar
 		float auto = Mathf.DeltaAngle(_transform.eulerAngles.y, Mathf.Atan2(aim.x, aim.z) * Mathf.Rad2Deg) / Engine.MaxSteering;
 		steering = Mathf.Lerp(Mathf.Clamp(steer, -1, 1), Mathf.Clamp(auto, -1, 1), Engine.AutoSteering);
 
+		bool speedBonus = currentBonus == ROAD_BONUS.SPEED;
 		float v = Mathf.Max(WheelSet.Velocity, 1);
-		float grip = Engine.Grip + (Sensors.chasing ? Sensors.ChasingGripBonus : 0);
+		float grip = Engine.Grip + (speedBonus ? Bonus.SpeedGripIncrease : 0) + (Sensors.chasing ? Sensors.ChasingGripBonus : 0);
 		float turn = Mathf.Min(v * Engine.MaxSteering * Mathf.Deg2Rad / 2.5F, grip * 9.81F / v);
 		_transform.Rotate(0, steering * turn * Mathf.Rad2Deg * Time.deltaTime, 0);
 
-		currentMaxVelocity = Engine.MaxSpeed + (Sensors.chasing ? Sensors.ChasingVelocityBonus : 0);
+		currentMaxVelocity = Engine.MaxSpeed + (speedBonus ? Bonus.SpeedMaxVelocityIncrease : 0) + (Sensors.chasing ? Sensors.ChasingVelocityBonus : 0);
 		WheelSet.accelerationForce = true;
+
+		foreach (RoadChunk c in Builder.Chunks)
+			foreach (GameObject i in c.Items)
+				if (i.activeSelf && Vector3.Distance(i.transform.position, _transform.position) < 2.5F)
+					PickUp(i);
 	}
 
 	float AIControls()
@@ -195,6 +202,33 @@ public class Car_SC : CustomizableCar
 			if (Sensors.carFL || Sensors.carFR) steer = (Sensors.carFL ? 1 : -1) * Mathf.Clamp01(Sensors.AvoidSensitivity / d);
 		}
 		return steer;
+	}
+
+	void PickUp(GameObject item)
+	{
+		item.SetActive(false);
+		currentBonus = (ROAD_BONUS)System.Enum.Parse(typeof(ROAD_BONUS), item.name);
+		_audioM.AddSound(Sounds.Bonus, (int)SOUND_CHANNEL.FAF);
+		switch (currentBonus)
+		{
+		case ROAD_BONUS.SPEED:
+			bonusTime = Bonus.SpeedDuration;
+			WheelSet.applyImpulse = true;
+			_audioM.PlaySound(Sounds.NOS, (int)SOUND_CHANNEL.NOS);
+			_audioM.AddRandomSound(Sounds.MonkeyNOS, (int)SOUND_CHANNEL.FAF);
+			break;
+		case ROAD_BONUS.MISSILE:
+			currentAmmo += Bonus.MissileReload;
+			break;
+		case ROAD_BONUS.WAVE:
+			currentWaves += Bonus.WaveReload;
+			break;
+		case ROAD_BONUS.SHIELD:
+			currentShieldTime = Bonus.ShieldDuration;
+			break;
+		}
+		if (!AI && IsFollowedByCamera() && !Player.Multiplayer && !Player.Tutorials[(int)TUTORIALS.BONUSES])
+			GameManager_SC.instance.Get_Msg("tutBonus", this);
 	}
 
 	/// <summary>Running into the car ahead knocks this one aside; it counts as an obstacle hit.</summary>
@@ -221,7 +255,17 @@ public class Car_SC : CustomizableCar
 	}
 
 	public void Missile_Warning() { }
-	public void HandleBonusFX() { }
+
+	/// <summary>The speed bonus lasts while its time does.</summary>
+	public void HandleBonusFX()
+	{
+		if (currentBonus == ROAD_BONUS.SPEED)
+		{
+			bonusTime -= Time.deltaTime;
+			if (bonusTime <= 0) currentBonus = ROAD_BONUS.NONE;
+		}
+		if (currentBonus != ROAD_BONUS.SPEED && _audioM.channels[(int)SOUND_CHANNEL.NOS].isPlaying) _audioM.StopSound((int)SOUND_CHANNEL.NOS);
+	}
 
 	public void HandleEngineSound()
 	{

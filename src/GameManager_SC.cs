@@ -137,7 +137,8 @@ public class GameManager_SC : State_Controller
 
 	public void HandleMultiplayerTaunt() { }
 	/// <summary>
-	/// The followed car's speed, place and way along the road, the race time, and the screens that show while their animation plays.
+	/// The followed car's speed, place and way along the road, the race time, the weapons held,
+	/// and the screens that show while their animation plays.
 	/// </summary>
 	public void UpdateCarGUI()
 	{
@@ -153,6 +154,8 @@ public class GameManager_SC : State_Controller
 		float f = Mathf.Clamp01(c.lengthFromStart / (RoadBuilder.instance.Path.Length - RoadBuilder.instance.finishChunk.ChunkLength));
 		s_PistaPosition.SetDrivenOffset(Mathf.Lerp(s_PistaSX.DrivenBy.Offset.x, s_PistaDX.DrivenBy.Offset.x, f), s_PistaPosition.DrivenBy.Offset.y);
 		s_PistaFill.SetScale(f, 1);
+		s_Ammo.SetEnable(c.currentAmmo > 0 && s_Missile.enable);
+		s_Ammo.SetText(c.currentAmmo.ToString());
 
 		s_GetReady.SetEnable(_guiAnimation.IsPlaying("GetReady"));
 		s_Go.SetEnable(_guiAnimation.IsPlaying("Go"));

@@ -37,7 +37,14 @@ public static partial class Scenes
 		resume.AddComponent<Resume_SM>();
 		Gui("LoadingGUI").gameObject.AddComponent<LoadingManager>();
 
-		new GameObject("RoadBuilder").AddComponent<RoadBuilder>();
+		GameObject road = new GameObject("RoadBuilder");
+		road.SetActive(false);
+		RoadBuilder builder = road.AddComponent<RoadBuilder>();
+		builder.Props.OuterProps = new[] { Child(road, "Palm") };
+		builder.Bonuses = new Bonus_Settings { MinChunkNumber = 2, MaxChunkNumber = 4, MinBonusesPerChunk = 1, MaxBonusesPerChunk = 3, Bonuses = new GameObject[4] };
+		for (int i = 0; i < 4; i++)
+			builder.Bonuses.Bonuses[i] = Child(road, ((ROAD_BONUS)(i + 1)).ToString());
+		road.SetActive(true);
 
 		Car_Sounds sounds = new Car_Sounds {
 			EngineIdle = Sound("engine idle", SoundFX.TYPE.SFX, true), EngineRun = Sound("engine", SoundFX.TYPE.SFX, true),
@@ -72,6 +79,7 @@ public static partial class Scenes
 			shield.AddComponent<AudioSource>().clip = new AudioClip { name = "shield" };
 			Child(go, "Missile Spot").transform.localPosition = new Vector3(0, 1, 2);
 			car.Sounds = sounds;
+			car.Bonus = new Bonus_Config { SpeedDuration = 3, SpeedInstantVelocityImpulse = 5, SpeedAcceleration = 1000, SpeedMaxVelocityIncrease = 8 };
 			car.Engine.PowerCurve1 = AnimationCurve.Linear(0, 1, 1, .3F);
 			car.Engine.PowerCurve2 = AnimationCurve.Linear(0, 1, 1, .6F);
 			car.Sensors.AiProgression = AnimationCurve.Linear(0, -.25F, 1, .75F);
