@@ -141,9 +141,10 @@ public class Car_SC : CustomizableCar
 	}
 
 	/// <summary>
-	/// The player steers by touch (left or right half of the screen) or tilt; an AI car steers
-	/// round the cars ahead. Either way the car keeps to the road as AutoSteering says, turns as
-	/// far as its grip lets it and picks up the bonuses it drives over.
+	/// The player steers by touch (left or right half of the screen) or tilt and fires the
+	/// weapons held; an AI car steers round the cars ahead and uses its weapons on its schedule.
+	/// Either way the car keeps to the road as AutoSteering says, turns as far as its grip lets
+	/// it and picks up the bonuses it drives over.
 	/// </summary>
 	public void DrivingControls()
 	{
@@ -155,6 +156,9 @@ public class Car_SC : CustomizableCar
 			GameManager_SC gm = GameManager_SC.instance;
 			if (Player.SaveGame.Options.TiltToSteer) steer = DrakkarInput.GetAcceleration(0).x * 2;
 			else if (DrakkarInput.GetTouch()) steer = DrakkarInput.GetPosition().x < Screen.width / 2 ? -1 : 1;
+			if (DrakkarInput.Button(gm.s_Missile, 1, 0)) FireMissile();
+			if (DrakkarInput.Button(gm.s_Shock, 1, 0)) FireWave();
+			if (DrakkarInput.Button(gm.s_Shield, 1, 0)) ShieldOn();
 			gm.s_Taunt.SetEnableButton(!taunting);
 			if (DrakkarInput.Button(gm.s_Taunt, 1, 0))
 			{
@@ -201,6 +205,15 @@ public class Car_SC : CustomizableCar
 			Sensors.carFR = side >= 0 && side < 2.5F;
 			if (Sensors.carFL || Sensors.carFR) steer = (Sensors.carFL ? 1 : -1) * Mathf.Clamp01(Sensors.AvoidSensitivity / d);
 		}
+
+		currentScheduleTime -= Time.deltaTime;
+		if (currentScheduleTime <= 0)
+		{
+			currentScheduleTime = Sensors.ActionScheduleTime;
+			if (currentAmmo > 0 && RacePosition > 0) FireMissile();
+			if (currentWaves > 0 && RacePosition < SortedCars.Length - 1 && lengthFromStart - SortedCars[RacePosition + 1].lengthFromStart < 20) FireWave();
+			if (currentShieldTime > 0 && !currentShieldActive && MissileWarning.activeSelf) ShieldOn();
+		}
 		return steer;
 	}
 
@@ -231,6 +244,50 @@ public class Car_SC : CustomizableCar
 			GameManager_SC.instance.Get_Msg("tutBonus", this);
 	}
 
+	/// <summary>A missile goes for the car ahead; the leader's flies on and is lost.</summary>
+	void FireMissile()
+	{
+		currentAmmo--;
+		Missile m = new GameObject("Missile").AddComponent<Missile>();
+		m.transform.position = MissileSpot.position;
+		m.transform.rotation = _transform.rotation;
+		m.Owner = this;
+		if (RacePosition > 0) m.Target = SortedCars[RacePosition - 1];
+		GameManager_SC.instance.ActiveMissiles.Add(m);
+		_audioM.AddSound(Sounds.RocketLaunch, (int)SOUND_CHANNEL.FAF);
+	}
+
+	/// <summary>The wave hits the cars close behind, and they lose most of their speed.</summary>
+	void FireWave()
+	{
+		currentWaves--;
+		_audioM.AddSound(Sounds.WaveShot, (int)SOUND_CHANNEL.FAF);
+		foreach (Car_SC c in Cars)
+		{
+			float d = lengthFromStart - c.lengthFromStart;
+			if (d > 0 && d < 20 && c.Hit(this)) c._rigidbody.velocity = c._rigidbody.velocity * .3F;
+		}
+	}
+
+	void ShieldOn()
+	{
+		currentShieldActive = true;
+		shieldSound.Play();
+	}
+
+	/// <summary>
+	/// A hit from another car's weapon, counted for that car; none gets through a shield, or to a
+	/// ghost, a stalled or a finished car.
+	/// </summary>
+	public bool Hit(Car_SC by)
+	{
+		if (currentShieldActive || ghosting > 0 || stalled || finished) return false;
+		Get_Msg("hit", by);
+		by.hitCars++;
+		if (IsFollowedByCamera()) GameManager_SC.instance.Get_Msg("hit", by);
+		return true;
+	}
+
 	/// <summary>Running into the car ahead knocks this one aside; it counts as an obstacle hit.</summary>
 	public void DetectDamage()
 	{
@@ -246,19 +303,39 @@ public class Car_SC : CustomizableCar
 		bumping = bump;
 	}
 
-	/// <summary>Flipped or, three seconds after the last stall, not moving along the road.</summary>
+	/// <summary>Flipped, hit by a missile, or, three seconds after the last stall, not moving along the road.</summary>
 	public bool DetectStall()
 	{
 		if (canRun) fromLastStall += Time.deltaTime;
 		Vector3 along = Quaternion.Euler(0, Builder.Path.Nodes[WheelSet.pathPosition.lastNode].Orient, 0) * Vector3.forward;
-		return _transform.up.y < .4F || (fromLastStall > 3 && Vector3.Dot(_rigidbody.velocity, along) < 1);
+		return hitByMissile || _transform.up.y < .4F || (fromLastStall > 3 && Vector3.Dot(_rigidbody.velocity, along) < 1);
 	}
 
-	public void Missile_Warning() { }
+	/// <summary>The warning shows while a missile flies at the car; the player's first brings up its tutorial.</summary>
+	public void Missile_Warning()
+	{
+		bool warning = false;
+		foreach (Missile m in GameManager_SC.instance.ActiveMissiles)
+			if (m && m.Target == this) warning = true;
+		MissileWarning.SetActive(warning);
+		if (warning && !finished && !AI && IsFollowedByCamera() && !Player.Multiplayer && !Player.Tutorials[(int)TUTORIALS.WARNING])
+			GameManager_SC.instance.Get_Msg("tutWarning", this);
+	}
 
-	/// <summary>The speed bonus lasts while its time does.</summary>
+	/// <summary>The shield lasts while its time does; the speed bonus while its own.</summary>
 	public void HandleBonusFX()
 	{
+		if (currentShieldActive)
+		{
+			currentShieldTime -= Time.deltaTime;
+			if (currentShieldTime <= 0)
+			{
+				currentShieldTime = 0;
+				currentShieldActive = false;
+				shieldSound.Stop();
+			}
+		}
+		Shield.SetActive(currentShieldActive);
 		if (currentBonus == ROAD_BONUS.SPEED)
 		{
 			bonusTime -= Time.deltaTime;

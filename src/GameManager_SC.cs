@@ -101,7 +101,11 @@ public class GameManager_SC : State_Controller
 		return a.finished ? a.FinalPosition < b.FinalPosition : a.lengthFromStart > b.lengthFromStart;
 	}
 
-	public void SortMissiles() { }
+	/// <summary>Lets go of the missiles that are gone.</summary>
+	public void SortMissiles()
+	{
+		ActiveMissiles.RemoveAll(m => !m);
+	}
 
 	/// <summary>A touch (or the pad's A) after half a second puts the tutorial away and lets the race go on.</summary>
 	public void DismissTutorial()
@@ -163,6 +167,9 @@ public class GameManager_SC : State_Controller
 		s_TutTitle.SetEnable(showingTutorial);
 		s_TutText.SetEnable(showingTutorial);
 		s_TutTouch.SetEnable(showingTutorial);
+		if (hitVFXDuration > 0)
+			hitVFXDuration -= Time.deltaTime;
+		D_DrakkarGUI.MainGUI.SpriteTable["Hit"].SetEnable(hitVFXDuration > 0);
 	}
 
 	public void MultiplayerClientUpdate() { }

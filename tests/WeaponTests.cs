@@ -49,6 +49,69 @@ public class WeaponTests
 		Assert.NotEqual(ROAD_BONUS.SPEED, Me.currentBonus);
 	}
 
+	[Fact]
+	public void A_missile_flies_to_the_car_ahead_warns_it_hits_and_stalls_it_two_seconds()
+	{
+		RaceTests.Load(0, RaceTests.SEEN);
+		Play.Do("wait 7");
+		Car_SC ahead = Car_SC.SortedCars[Me.RacePosition - 1];
+		Me.currentAmmo = 1;
+		Play.Do("wait 0.1", "tap Missile");
+		Missile m = Assert.Single(GameManager_SC.instance.ActiveMissiles);
+		Assert.Equal(ahead, m.Target);
+		Assert.True(ahead.MissileWarning.activeSelf);
+		while (m) Play.Do("wait 0.04");
+		Play.Do("wait 0.04");
+		Assert.Equal("STALL", Play.State(ahead.name));
+		Assert.Equal(1, Me.hitCars);
+		Play.Do("wait 1.8");
+		Assert.Equal("STALL", Play.State(ahead.name));
+		Play.Do("wait 0.4");
+		Assert.NotEqual("STALL", Play.State(ahead.name));
+		Assert.Empty(GameManager_SC.instance.ActiveMissiles);
+		Assert.False(ahead.MissileWarning.activeSelf);
+		Assert.False(Play.Sprite("MainGUI", "Missile").Shown);
+	}
+
+	[Fact]
+	public void A_wave_hits_the_cars_close_behind_and_an_AI_missile_is_stopped_by_the_shield_then_hit_shows_in_first_person()
+	{
+		RaceTests.Load(0, "Tutorial2 = 1\nTutorial3 = 1\nTutorial7 = 1\n");
+		Play.Do("wait 12");
+		Assert.Equal(0, Me.RacePosition);
+		Car_SC behind = Car_SC.SortedCars[1];
+		Me.currentWaves = 1;
+		Play.Do("wait 0.1", "tap Shock");
+		Assert.True(behind.MonkeyAnim.IsPlaying("Hit"));
+		Assert.True(behind.WheelSet.Velocity < 10);
+		Assert.True(Me.hitCars > 0);
+
+		// The AI car next behind fires what it holds on its schedule, at the player
+		Car_SC ai = Car_SC.SortedCars[1];
+		ai.currentAmmo = 1;
+		Me.currentShieldTime = 10;
+		Play.Do("wait 0.6");
+		Assert.Equal(Me, Assert.Single(GameManager_SC.instance.ActiveMissiles).Target);
+		Assert.True(Me.MissileWarning.activeSelf);
+		Assert.Contains("TutTitle \"Missile!\"", Play.Screen);
+		Play.Do("wait 0.5", "tapat 640 360", "tap Shield");
+		Assert.True(Me.currentShieldActive);
+		Assert.True(Me.Shield.activeSelf);
+		while (GameManager_SC.instance.ActiveMissiles.Count > 0) Play.Do("wait 0.04");
+		Assert.Equal("RUN", Play.State("Car1"));
+		Assert.Equal(0, ai.hitCars);
+
+		Me.currentShieldActive = false;
+		Me.currentShieldTime = 0;
+		ai.currentAmmo = 1;
+		Play.Do("tap Camera", "wait 0.6");
+		while (GameManager_SC.instance.ActiveMissiles.Count > 0) Play.Do("wait 0.04");
+		Assert.Equal(1, ai.hitCars);
+		Assert.True(Play.Sprite("MainGUI", "Hit").Shown);
+		Play.Do("wait 0.1");
+		Assert.Equal("STALL", Play.State("Car1"));
+	}
+
 	// Whether each chunk's props (and items) are on just while the camera sees the chunk.
 	static void AssertSeen(bool items)
 	{
