@@ -16,6 +16,9 @@ static class Play
 	{
 		Prefs = PlayerPrefs.FilePath = prefs ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
 		Player.Reset();
+		Player.Multiplayer = Player.GCMultiplayer = Player.WifiMultiplayer = Player.Connected = Player.isServer = false;
+		Player.LocalPlayer = 0;
+		Player.RemotePlayer = 1;
 		DrakkarTime.SetPause(false);
 		Application.SceneBuilder = Scenes.Build;
 		Application.LoadNow(GameManager_SC.MainMenuLevel);
