@@ -148,6 +148,8 @@ public class Car_SC : CustomizableCar
 	/// </summary>
 	public void DrivingControls()
 	{
+		// The other player's car goes where the other side says.
+		if (Player.Multiplayer && PlayerNumber != Player.LocalPlayer) return;
 		float steer = 0;
 		if (AI)
 			steer = AIControls();

@@ -80,7 +80,7 @@ public class CustomizeCar : MonoBehaviour
 			{
 				gui.HideWithAnim();
 				if (Player.Multiplayer)
-					MainMenu_SC.instance.NView.RPC("LoadMap", RPCMode.Others, Player.SaveGame.CurrentLevel);
+					MainMenu_SC.instance.NView.RPC("RemoteLoadMap", RPCMode.Others, (float)Player.SaveGame.CurrentLevel);
 				Player.LoadLevelFromPlayer = true;
 				LoadingManager.Show(ResourcesList.GetMapNameFromTrack(Player.SaveGame.CurrentLevel));
 			}

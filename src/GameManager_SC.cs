@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Drakkar;
 
@@ -73,9 +74,122 @@ public class GameManager_SC : State_Controller
 		audioM.channels[0].UnPause();
 	}
 
-	public void Disconnect() { }
-	public void MP_LoadMap(int level) { }
-	public void MP_GoToMenu() { }
+	public void Disconnect()
+	{
+		if (Player.GCMultiplayer)
+			PlayGameServices.leaveRoom();
+		Network.Disconnect();
+		Player.Connected = false;
+	}
+
+	// The engine's word that the other player is gone.
+	void OnPlayerDisconnected() { Get_Msg("disconnected", this); }
+	void OnDisconnectedFromServer() { Get_Msg("disconnected", this); }
+
+	/// <summary>The other player loads the same track.</summary>
+	public void MP_LoadMap(int level) { Send("RemoteLoadMap", level); }
+
+	/// <summary>The other player goes back to the menus.</summary>
+	public void MP_GoToMenu() { Send("RemoteGoToMenu"); }
+
+	public void MP_ReadyForRace() { Send("RemoteReady"); }
+	public void MP_Finished() { Send("RemoteFinished"); }
+	public void MP_Pause() { Send("RemotePause"); }
+	public void MP_Unpause() { Send("RemoteUnpause"); }
+
+	/// <summary>The local car's taunt plays on the other side too.</summary>
+	public void HandleMultiplayerTaunt()
+	{
+		if (!Player.Multiplayer) return;
+		Car_SC me = Car_SC.Cars[Player.LocalPlayer];
+		if (me.taunting && !tauntSent) Send("RemoteTaunt", me.Params.P1);
+		tauntSent = me.taunting;
+	}
+
+	/// <summary>Where the local car is, for the other side, every frame.</summary>
+	public void MultiplayerClientUpdate()
+	{
+		if (!Player.Multiplayer) return;
+		Transform me = Car_SC.Cars[Player.LocalPlayer]._transform;
+		Send("CarState", me.position.x, me.position.y, me.position.z, me.eulerAngles.y, Car_SC.Cars[Player.LocalPlayer].WheelSet.Velocity);
+	}
+
+	// Calls to the other player: by the NetworkView over a LAN, or online as a Play Games message
+	// of the call's number and its numbers.
+	static readonly string[] RemoteCalls = { "RemoteReady", "RemotePause", "RemoteUnpause", "RemoteTaunt", "RemoteFinished", "RemoteLoadMap", "RemoteGoToMenu", "CarState" };
+	bool tauntSent;
+
+	void Send(string call, params float[] args)
+	{
+		if (!Player.GCMultiplayer)
+		{
+			NView.RPC(call, RPCMode.Others, System.Array.ConvertAll(args, a => (object)a));
+			return;
+		}
+		byte[] m = new byte[1 + args.Length * 4];
+		m[0] = (byte)System.Array.IndexOf(RemoteCalls, call);
+		for (int i = 0; i < args.Length; i++)
+			System.BitConverter.GetBytes(args[i]).CopyTo(m, 1 + i * 4);
+		PlayGameServices.sendMessage(m);
+	}
+
+	public void ProcessGPGMessages()
+	{
+		foreach (byte[] m in PlayGameServices.receiveMessages())
+		{
+			object[] args = new object[(m.Length - 1) / 4];
+			for (int i = 0; i < args.Length; i++)
+				args[i] = System.BitConverter.ToSingle(m, 1 + i * 4);
+			GetType().GetMethod(RemoteCalls[m[0]], BindingFlags.Instance | BindingFlags.NonPublic).Invoke(this, args);
+		}
+	}
+
+	[RPC]
+	void RemoteReady() { RemotePlayerReady = true; }
+
+	[RPC]
+	void RemotePause() { Get_Msg("pause", this); }
+
+	[RPC]
+	void RemoteUnpause() { unpause = true; }
+
+	[RPC]
+	void RemoteFinished() { Player.OtherCarFinished = true; }
+
+	[RPC]
+	void RemoteTaunt(float taunt)
+	{
+		Car_SC other = Car_SC.Cars[Player.RemotePlayer];
+		other.Params.P1 = (int)taunt;
+		other.Get_Msg("taunt", this);
+	}
+
+	[RPC]
+	void RemoteLoadMap(float level)
+	{
+		DrakkarTime.SetPause(false);
+		Player.SaveGame.CurrentLevel = (int)level;
+		CleanUp();
+		LoadingManager.Show(ResourcesList.GetMapNameFromTrack((int)level));
+	}
+
+	[RPC]
+	void RemoteGoToMenu()
+	{
+		DrakkarTime.SetPause(false);
+		Player.SendToLevelSelect = true;
+		CleanUp();
+		LoadingManager.Show(MainMenuLevel);
+	}
+
+	[RPC]
+	void CarState(float x, float y, float z, float yaw, float velocity)
+	{
+		Car_SC other = Car_SC.Cars[Player.RemotePlayer];
+		other._transform.position = new Vector3(x, y, z);
+		other._transform.rotation = Quaternion.Euler(0, yaw, 0);
+		other._rigidbody.velocity = other._transform.forward * velocity;
+	}
 
 	/// <summary>
 	/// Places in order: the cars that finished by the place they finished in, then the others by
@@ -139,7 +253,6 @@ public class GameManager_SC : State_Controller
 		}
 	}
 
-	public void HandleMultiplayerTaunt() { }
 	/// <summary>
 	/// The followed car's speed, place and way along the road, the race time, the weapons held,
 	/// and the screens that show while their animation plays.
@@ -172,10 +285,4 @@ public class GameManager_SC : State_Controller
 		D_DrakkarGUI.MainGUI.SpriteTable["Hit"].SetEnable(hitVFXDuration > 0);
 	}
 
-	public void MultiplayerClientUpdate() { }
-	public void ProcessGPGMessages() { }
-	public void MP_ReadyForRace() { }
-	public void MP_Finished() { }
-	public void MP_Pause() { }
-	public void MP_Unpause() { }
 }

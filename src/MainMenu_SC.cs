@@ -74,13 +74,17 @@ public class MainMenu_SC : State_Controller
 		Player.Connected = false;
 	}
 
+	// The engine's word that the other player is gone.
+	void OnPlayerDisconnected() { Get_Msg("disconnected", this); }
+	void OnDisconnectedFromServer() { Get_Msg("disconnected", this); }
+
 	/// <summary>The server's word to a waiting client: race on this track.</summary>
 	[RPC]
-	void LoadMap(int level)
+	void RemoteLoadMap(float level)
 	{
-		Player.SaveGame.CurrentLevel = level;
+		Player.SaveGame.CurrentLevel = (int)level;
 		Player.LoadLevelFromPlayer = false;
-		LoadingManager.Show(ResourcesList.GetMapNameFromTrack(level));
+		LoadingManager.Show(ResourcesList.GetMapNameFromTrack((int)level));
 	}
 
 	public void StartGCGame()

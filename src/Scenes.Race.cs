@@ -10,6 +10,7 @@ public static partial class Scenes
 	public static void Race()
 	{
 		ResourcesList.Load();
+		GameManager_SC.CarsNumber = Player.Multiplayer ? 2 : 4;
 
 		// The race's own screen is the main GUI; screens over it come next, to read the back key first.
 		DrakkarGUI main = Gui("MainGUI");
@@ -61,8 +62,8 @@ public static partial class Scenes
 			go.AddComponent<Rigidbody>().mass = 400;
 			Car_SC car = go.AddComponent<Car_SC>();
 			car.PlayerNumber = n;
-			car.AI = n != Player.LocalPlayer;
-			if (!car.AI)
+			car.AI = n != Player.LocalPlayer && !Player.Multiplayer;
+			if (n == Player.LocalPlayer)
 				car.Customization = Player.SaveGame.Customization;
 			else if (boss.BossPresent && n == 3)
 			{

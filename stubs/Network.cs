@@ -20,8 +20,11 @@ namespace UnityEngine
 
 		public void RPC(string method, RPCMode mode, params object[] args)
 		{
-			Network.sent.Add(method);
-			if (mode != RPCMode.All) return;
+			if (mode != RPCMode.All)
+			{
+				Network.sent.Add(method);
+				return;
+			}
 			foreach (MonoBehaviour m in gameObject.GetComponents<MonoBehaviour>())
 			{
 				MethodInfo f = m.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);

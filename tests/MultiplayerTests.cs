@@ -72,3 +72,49 @@ public class MultiplayerTests
 		Assert.Equal(1, Player.LocalPlayer);
 	}
 }
+
+public class TwoPlayerRaceTests
+{
+	[Fact]
+	public void The_two_player_race_trades_ready_pause_taunt_and_finish_with_the_other_player()
+	{
+		Play.Start();
+		Player.Multiplayer = Player.WifiMultiplayer = Player.Connected = Player.isServer = true;
+		Player.Tutorials.Reset(true);
+		Network.sent.Clear();
+		Application.LoadNow(ResourcesList.GetMapNameFromTrack(0));
+		Play.Do("wait 3");
+		GameManager_SC gm = GameManager_SC.instance;
+		Assert.Equal("PRE_LAUNCH", Play.State("GameManager"));
+		Assert.Equal(2, Car_SC.Cars.Length);
+		Assert.False(Car_SC.Cars[1].AI);
+		Assert.Contains("RemoteReady", Network.sent);
+		gm.NView.RPC("RemoteReady", RPCMode.All);
+		Play.Do("wait 6.5");
+		Assert.Equal("RUN", Play.State("GameManager"));
+
+		gm.NView.RPC("RemotePause", RPCMode.All);
+		Assert.Equal("PAUSE", Play.State("GameManager"));
+		gm.NView.RPC("RemoteUnpause", RPCMode.All);
+		Play.Do("wait 0.7");
+		Assert.Equal("RUN", Play.State("GameManager"));
+		Assert.DoesNotContain("RemoteUnpause", Network.sent);
+
+		gm.NView.RPC("RemoteTaunt", RPCMode.All, 2f);
+		Assert.True(Car_SC.Cars[1].taunting);
+		gm.NView.RPC("CarState", RPCMode.All, 3f, 0f, 1200f, 90f, 0f);
+		Assert.Equal(1200, Car_SC.Cars[1]._transform.position.z, 0);
+		Assert.Contains("CarState", Network.sent);
+
+		Play.Do("wait 60");
+		Assert.Equal("FINISH", Play.State("GameManager"));
+		Assert.Contains("RemoteFinished", Network.sent);
+		gm.NView.RPC("RemoteFinished", RPCMode.All);
+		Play.Do("wait 0.1");
+		Assert.Equal("You win!", Play.Sprite("ResumeGUI", "Title").Text);
+		Assert.Equal(1, Player.SaveGame.MultiplayerVictories);
+
+		gm.gameObject.SendMessage("OnPlayerDisconnected");
+		Assert.Contains("Connection lost.", Play.Screen);
+	}
+}
