@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// What the player can win, each named by its key in the Menu text table; won from the save's
-/// totals and skills, and kept by Player.SaveAchievements.
+/// totals and skills. Each check ends by keeping them (with the tutorials seen) in the save.
 /// </summary>
 public static class Achievements
 {
@@ -13,38 +13,36 @@ public static class Achievements
 
 	public static void CheckRespawn()
 	{
-		Win(0, Player.SaveGame.TotalRespawn >= 10);
+		Won[0] |= Player.SaveGame.TotalRespawn >= 10;
+		Player.SaveAchievements();
 	}
 
 	public static void CheckWinsAndRecords()
 	{
-		Win(1, System.Array.IndexOf(Player.TrackPosition, 0) >= 0);
-		Win(2, Player.SaveGame.TotalTimeRecords >= 1);
-		Win(3, Player.SaveGame.TotalPerfect >= 1);
-		Win(4, Player.SaveGame.TotalRaces >= 10);
+		Won[1] |= System.Array.IndexOf(Player.TrackPosition, 0) >= 0;
+		Won[2] |= Player.SaveGame.TotalTimeRecords >= 1;
+		Won[3] |= Player.SaveGame.TotalPerfect >= 1;
+		Won[4] |= Player.SaveGame.TotalRaces >= 10;
+		Player.SaveAchievements();
 	}
 
 	/// <summary>Each boss has its own achievement, after the others.</summary>
 	public static void CheckBoss(int boss)
 	{
-		Win(BOSS + boss, true);
+		Won[BOSS + boss] = true;
+		Player.SaveAchievements();
 	}
 
 	public static void CheckStats()
 	{
 		Skills s = Player.SaveGame.Skills;
-		Win(5, Mathf.Min(Mathf.Min(s.MaxSpeed, s.Acceleration), Mathf.Min(s.Stability, s.Grip)) >= 0.99999f);
+		Won[5] |= Mathf.Min(Mathf.Min(s.MaxSpeed, s.Acceleration), Mathf.Min(s.Stability, s.Grip)) >= 0.99999f;
+		Player.SaveAchievements();
 	}
 
 	public static void CheckMultiplayerWin()
 	{
-		Win(6, Player.SaveGame.MultiplayerVictories >= 1);
-	}
-
-	static void Win(int i, bool done)
-	{
-		if (!done || Won[i]) return;
-		Won[i] = true;
+		Won[6] |= Player.SaveGame.MultiplayerVictories >= 1;
 		Player.SaveAchievements();
 	}
 }

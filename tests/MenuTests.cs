@@ -41,7 +41,6 @@ public class MenuTests
 		Assert.True(D_DrakkarGUI.Table["MenuGUI"].Focus);
 		Play.Do("key Escape", "tap Yes");
 		Assert.True(Application.quitRequested);
-		Application.quitRequested = false;
 	}
 
 	[Fact]
