@@ -68,10 +68,7 @@ public class MainMenu_SC : State_Controller
 
 	public void Disconnect()
 	{
-		if (Player.GCMultiplayer)
-			PlayGameServices.leaveRoom();
-		Network.Disconnect();
-		Player.Connected = false;
+		Player.Disconnect();
 	}
 
 	// The engine's word that the other player is gone.

@@ -103,6 +103,15 @@ public static class Player
 		return ResourcesList.instance.Tracks[level].Bananas;
 	}
 
+	/// <summary>Ends the two-player session's connection.</summary>
+	public static void Disconnect()
+	{
+		if (GCMultiplayer)
+			PlayGameServices.leaveRoom();
+		Network.Disconnect();
+		Connected = false;
+	}
+
 	/// <summary>Models of a type that starts locked stay so until a boss unlocks them.</summary>
 	public static bool IsCarLocked(int type, int model)
 	{

@@ -5,13 +5,6 @@ using Xunit;
 
 public class MenuTests
 {
-	static string Save(string lines)
-	{
-		string file = Path.GetTempFileName();
-		File.WriteAllText(file, lines.Replace(" = ", "\t"));
-		return file;
-	}
-
 	[Fact]
 	public void Start_plays_the_music_and_pulses_HiStat_while_a_skill_can_be_bought()
 	{
@@ -19,7 +12,7 @@ public class MenuTests
 		Assert.Contains("sound MainMenu: menu music at 0.80", Play.Screen);
 		Assert.False(Play.Sprite("MenuGUI", "HiStat").enable);
 
-		Play.Start(Save("SaveGame.Skills.Bananas = 100\n"));
+		Play.Start(Play.Save("SaveGame.Skills.Bananas = 100\n"));
 		Play.Do("wait 0.1");
 		float alpha = Play.Sprite("MenuGUI", "HiStat").alpha;
 		Play.Do("wait 0.1");
@@ -63,7 +56,7 @@ public class MenuTests
 	[Fact]
 	public void Options_reset_the_tutorials_and_the_game_after_asking()
 	{
-		Play.Start(Save("SaveGame.Skills.Bananas = 300\nTutorial0 = 1\n"));
+		Play.Start(Play.Save("SaveGame.Skills.Bananas = 300\nTutorial0 = 1\n"));
 		Play.Do("tap Options", "tap ResetTut");
 		Assert.True(Player.Tutorials[0]);
 		Play.Do("tap Yes");
@@ -78,7 +71,7 @@ public class MenuTests
 	[Fact]
 	public void Stats_spend_bananas_on_a_confirmed_skill_and_show_the_info()
 	{
-		Play.Start(Save("SaveGame.Skills.Bananas = 250\n"));
+		Play.Start(Play.Save("SaveGame.Skills.Bananas = 250\n"));
 		Play.Do("tap Stats");
 		Assert.False(Play.Sprite("StatsGUI", "+500").Shown);
 		Play.Do("tap Grip_Add", "tap No", "tap Speed_Add", "tap Yes");
@@ -97,7 +90,7 @@ public class MenuTests
 	[Fact]
 	public void The_500_banana_offer_does_nothing_while_no_ad_is_ready()
 	{
-		Play.Start(Save("SaveGame.Ads_CanAddCoins = 1\n"));
+		Play.Start(Play.Save("SaveGame.Ads_CanAddCoins = 1\n"));
 		Play.Do("tap Stats", "tap +500", "tap Yes");
 		Assert.Equal(0, Player.SaveGame.Skills.Bananas);
 		Assert.True(Player.SaveGame.Ads_CanAddCoins);
@@ -106,7 +99,7 @@ public class MenuTests
 	[Fact]
 	public void Achievements_list_what_is_won_and_return_to_the_menu()
 	{
-		Play.Start(Save("SaveGame.TotalRespawn = 10\n"));
+		Play.Start(Play.Save("SaveGame.TotalRespawn = 10\n"));
 		Achievements.CheckRespawn();
 		Achievements.CheckMultiplayerWin();
 		Play.Do("tap Achi");
@@ -120,7 +113,7 @@ public class MenuTests
 	[Fact]
 	public void What_Options_and_Stats_changed_is_there_after_a_restart()
 	{
-		Play.Start(Save("SaveGame.Skills.Bananas = 100\n"));
+		Play.Start(Play.Save("SaveGame.Skills.Bananas = 100\n"));
 		Play.Do("tap Options", "tap Tilt", "tap Back", "tap Stats", "tap Stability_Add", "tap Yes", "tap Back");
 		Play.Start(Play.Prefs);
 		Assert.True(Player.SaveGame.Options.TiltToSteer);

@@ -27,6 +27,14 @@ static class Play
 		Frames.Step(1 / 30f);
 	}
 
+	/// <summary>A save file that holds the given "key = value" lines.</summary>
+	public static string Save(string keys)
+	{
+		string file = Path.GetTempFileName();
+		File.WriteAllText(file, keys.Replace(" = ", "\t"));
+		return file;
+	}
+
 	public static void Do(params string[] commands)
 	{
 		foreach (string c in commands) Assert.Null(Program.Run(c));

@@ -12,9 +12,7 @@ public class RaceTests
 	/// <summary>The race on a track, as the menus start it, on a new save with the given keys.</summary>
 	internal static void Load(int track, string save)
 	{
-		string file = Path.GetTempFileName();
-		File.WriteAllText(file, save.Replace(" = ", "\t"));
-		Play.Start(file);
+		Play.Start(Play.Save(save));
 		Camera_SC.FPView = Camera_SC.AdvancedView = false;
 		Input.acceleration = new Vector3(0, -1, 0);
 		UnityEngine.Random.seed = 1;

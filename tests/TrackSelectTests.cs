@@ -7,9 +7,7 @@ public class TrackSelectTests
 {
 	static void Open(string save)
 	{
-		string file = Path.GetTempFileName();
-		File.WriteAllText(file, save.Replace(" = ", "\t"));
-		Play.Start(file);
+		Play.Start(Play.Save(save));
 		Play.Do("tap Play", "tap SinglePlayer", "wait 0.6");
 	}
 
