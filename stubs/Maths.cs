@@ -53,10 +53,8 @@ namespace UnityEngine
 			float h = deg * Mathf.Deg2Rad * 0.5f, s = (float)Math.Sin(h);
 			return new Quaternion(a.x * s, a.y * s, a.z * s, (float)Math.Cos(h));
 		}
-		public static Quaternion AngleAxis(float deg, Vector3 axis) { return Axis(axis.normalized, deg); }
 		// Z first, then X, then Y, as the engine applies Euler angles.
 		public static Quaternion Euler(float x, float y, float z) { return Axis(Vector3.up, y) * Axis(Vector3.right, x) * Axis(Vector3.forward, z); }
-		public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
 		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 		public static Quaternion LookRotation(Vector3 f)
 		{
@@ -165,10 +163,8 @@ namespace UnityEngine
 		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 		public static float Abs(float v) { return Math.Abs(v); }
 		public static float Sin(float v) { return (float)Math.Sin(v); }
-		public static float Cos(float v) { return (float)Math.Cos(v); }
 		public static float Asin(float v) { return (float)Math.Asin(v); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-		public static float Sqrt(float v) { return (float)Math.Sqrt(v); }
 		public static float Sign(float v) { return v >= 0 ? 1 : -1; }
 		public static float Floor(float v) { return (float)Math.Floor(v); }
 		public static int FloorToInt(float v) { return (int)Math.Floor(v); }

@@ -187,8 +187,6 @@ namespace UnityEngine
 			if (live && gameObject.activeInHierarchy && enabled) Invoke("OnEnable");
 		}
 		internal override void Deactivate() { base.Deactivate(); Invoke("OnDisable"); }
-
-		public void Invoke(string method, float delay) { Invoke(method); }
 	}
 
 	// Stand-in for the player loop: one call of Step is one frame.

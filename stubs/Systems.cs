@@ -25,7 +25,7 @@ namespace UnityEngine
 	public enum KeyCode
 	{
 		None, Escape, Return, Space, UpArrow, DownArrow, LeftArrow, RightArrow, PageUp, PageDown,
-		S, T, Menu, KeypadPlus,
+		S, Menu, KeypadPlus,
 		JoystickButton0, JoystickButton1, JoystickButton2, JoystickButton3,
 		JoystickButton4, JoystickButton5, JoystickButton6, JoystickButton7
 	}
@@ -43,7 +43,7 @@ namespace UnityEngine
 	// Positions are in pixels from the bottom left, as on a device.
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
 		static Touch? touch;
 		public static Vector3 acceleration = new Vector3(0, -1, 0);
 		public static string[] joysticks = new string[0];
@@ -51,7 +51,6 @@ namespace UnityEngine
 		public static int touchCount { get { return touch.HasValue ? 1 : 0; } }
 		public static Touch GetTouch(int i) { return touch.Value; }
 		public static bool GetKeyDown(KeyCode k) { return down.Contains(k); }
-		public static bool GetKey(KeyCode k) { return held.Contains(k) || down.Contains(k); }
 		public static string[] GetJoystickNames() { return joysticks; }
 
 		public static void SetTouch(Vector2 position, TouchPhase phase)
@@ -60,7 +59,6 @@ namespace UnityEngine
 			touch = new Touch { position = position, deltaPosition = position - last, phase = phase };
 		}
 		public static void PressKey(KeyCode k) { down.Add(k); }
-		public static void HoldKey(KeyCode k, bool on) { if (on) held.Add(k); else held.Remove(k); }
 
 		internal static void EndFrame()
 		{
