@@ -4,10 +4,12 @@
 //   tapat X Y   the same at a screen point, in pixels from the top left
 //   key NAME    a key press (Escape is the device's back key)
 //   tilt X Y    the accelerometer
+//   stick X     the pad's stick, from -1 (left) to 1 (right)
 //   wait S      runs S seconds of frames
 //   show        prints the screen as text
-// Usage: Host [--prefs FILE] [--realtime] [SCRIPT]   (commands from SCRIPT, or else from standard
-// input; --realtime runs the frames at the pace of the clock, as two hosts on a LAN need)
+// Usage: Host [--prefs FILE] [--realtime] [--pad] [SCRIPT]   (commands from SCRIPT, or else from
+// standard input; --realtime runs the frames at the pace of the clock, as two hosts on a LAN need;
+// --pad reports one game pad, whose buttons are the keys JoystickButton0 to JoystickButton7)
 using System;
 using System.Globalization;
 using System.IO;
@@ -28,6 +30,7 @@ static class Program
 		{
 			if (args[i] == "--prefs") PlayerPrefs.FilePath = args[++i];
 			else if (args[i] == "--realtime") realTime = true;
+			else if (args[i] == "--pad") Input.joysticks = new[] { "pad" };
 			else script = args[i];
 		}
 		Application.SceneBuilder = Scenes.Build;
@@ -71,6 +74,9 @@ static class Program
 		case "tilt":
 			float[] t = Numbers(arg);
 			Input.acceleration = new Vector3(t[0], t[1], 0);
+			return null;
+		case "stick":
+			Input.axes["Horizontal"] = Numbers(arg)[0];
 			return null;
 		case "wait":
 			Wait(Numbers(arg)[0]);

@@ -141,8 +141,9 @@ public class Car_SC : CustomizableCar
 	}
 
 	/// <summary>
-	/// The player steers by touch (left or right half of the screen) or tilt and fires the
-	/// weapons held; an AI car steers round the cars ahead and uses its weapons on its schedule.
+	/// The player steers by touch (left or right half of the screen), tilt or the pad's stick and
+	/// fires the weapons held; an AI car steers round the cars ahead and uses its weapons on its
+	/// schedule.
 	/// Either way the car keeps to the road as AutoSteering says, turns as far as its grip lets
 	/// it and picks up the bonuses it drives over.
 	/// </summary>
@@ -157,10 +158,13 @@ public class Car_SC : CustomizableCar
 		{
 			GameManager_SC gm = GameManager_SC.instance;
 			if (Player.SaveGame.Options.TiltToSteer) steer = DrakkarInput.GetAcceleration(0).x * 2;
+			else if (DrakkarJoypad.JoyPad) steer = Input.GetAxis("Horizontal");
 			else if (DrakkarInput.GetTouch()) steer = DrakkarInput.GetPosition().x < Screen.width / 2 ? -1 : 1;
-			if (DrakkarInput.Button(gm.s_Missile, 1, 0)) FireMissile();
-			if (DrakkarInput.Button(gm.s_Shock, 1, 0)) FireWave();
-			if (DrakkarInput.Button(gm.s_Shield, 1, 0)) ShieldOn();
+			// The pad's X fires what the car holds: a missile first, then a wave, then the shield
+			bool x = DrakkarJoypad.JoyPad && Input.GetKeyDown(KeyCode.JoystickButton2);
+			if (DrakkarInput.Button(gm.s_Missile, 1, 0) || x && currentAmmo > 0) { FireMissile(); x = false; }
+			if (DrakkarInput.Button(gm.s_Shock, 1, 0) || x && currentWaves > 0) { FireWave(); x = false; }
+			if (DrakkarInput.Button(gm.s_Shield, 1, 0) || x && currentShieldTime > 0 && !currentShieldActive) ShieldOn();
 			gm.s_Taunt.SetEnableButton(!taunting);
 			if (DrakkarInput.Button(gm.s_Taunt, 1, 0))
 			{

@@ -39,19 +39,21 @@ namespace UnityEngine
 		public int fingerId;
 	}
 
-	// Fed from outside (the host or a test): one touch, key presses and the accelerometer.
-	// Positions are in pixels from the bottom left, as on a device.
+	// Fed from outside (the host or a test): one touch, key presses, the accelerometer, the pads
+	// present and their axes. Positions are in pixels from the bottom left, as on a device.
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
 		static Touch? touch;
 		public static Vector3 acceleration = new Vector3(0, -1, 0);
 		public static string[] joysticks = new string[0];
+		public static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		public static int touchCount { get { return touch.HasValue ? 1 : 0; } }
 		public static Touch GetTouch(int i) { return touch.Value; }
 		public static bool GetKeyDown(KeyCode k) { return down.Contains(k); }
 		public static string[] GetJoystickNames() { return joysticks; }
+		public static float GetAxis(string axis) { return axes.TryGetValue(axis, out float v) ? v : 0; }
 
 		public static void SetTouch(Vector2 position, TouchPhase phase)
 		{

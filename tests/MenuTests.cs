@@ -37,16 +37,16 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Options_change_the_volumes_and_toggles_and_are_saved_on_Back()
+	public void Options_change_the_volumes_and_toggles_by_touch_or_keys_and_are_saved_on_Back()
 	{
 		Play.Start();
-		Play.Do("tap Options", "tapat 540 150", "tap Tilt", "tap Quality");
-		Assert.Contains("sound MainMenu: menu music at 0.25", Play.Screen);
+		Play.Do("tap Options", "tapat 540 150", "key DownArrow", "key RightArrow", "key DownArrow", "key DownArrow", "key Return", "tap Quality");
+		Assert.Contains("sound MainMenu: menu music at 0.35", Play.Screen);
 		Assert.True(Player.SaveGame.Options.TiltToSteer);
 		Assert.Equal(0, QualitySettings.level);
 		Play.Do("tap Back");
 		Assert.True(D_DrakkarGUI.Table["MenuGUI"].Focus);
-		Assert.Contains("SaveGame.Options.Music\t0.25", File.ReadAllText(Play.Prefs));
+		Assert.Contains("SaveGame.Options.Music\t0.35", File.ReadAllText(Play.Prefs));
 
 		Play.Do("tap Options", "tap Tilt", "tap Back");
 		Assert.False(Player.SaveGame.Options.TiltToSteer);

@@ -11,14 +11,16 @@ static class Play
 {
 	public static string Prefs;
 
-	/// <summary>The menu level on the given save, or on a new one, as a new session.</summary>
-	public static void Start(string prefs = null)
+	/// <summary>The menu level on the given save, or on a new one, as a new session, with or without a pad.</summary>
+	public static void Start(string prefs = null, bool pad = false)
 	{
 		Prefs = PlayerPrefs.FilePath = prefs ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
 		Player.Reset();
 		Player.Multiplayer = Player.GCMultiplayer = Player.WifiMultiplayer = Player.Connected = Player.isServer = false;
 		Player.SendToLevelSelect = Application.quitRequested = false;
 		Input.SetTouch(Vector2.zero, TouchPhase.Canceled);
+		Input.joysticks = pad ? new[] { "pad" } : new string[0];
+		Input.axes.Clear();
 		Player.LocalPlayer = 0;
 		Player.RemotePlayer = 1;
 		DrakkarTime.SetPause(false);

@@ -10,9 +10,9 @@ public class RaceTests
 	internal const string SEEN = "Tutorial2 = 1\nTutorial3 = 1\nTutorial6 = 1\nTutorial7 = 1\n";
 
 	/// <summary>The race on a track, as the menus start it, on a new save with the given keys.</summary>
-	internal static void Load(int track, string save)
+	internal static void Load(int track, string save, bool pad = false)
 	{
-		Play.Start(Play.Save(save));
+		Play.Start(Play.Save(save), pad);
 		Camera_SC.FPView = Camera_SC.AdvancedView = false;
 		Input.acceleration = new Vector3(0, -1, 0);
 		UnityEngine.Random.seed = 1;

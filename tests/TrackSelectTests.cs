@@ -42,14 +42,17 @@ public class TrackSelectTests
 	}
 
 	[Fact]
-	public void The_arrow_keys_select_an_icon_and_pick_it()
+	public void The_arrow_keys_and_Return_go_from_the_main_menu_through_an_icon_to_the_race()
 	{
-		Open("Track0.Position = 0\n");
-		Play.Do("key DownArrow", "key RightArrow");
+		Play.Start(Play.Save("Track0.Position = 0\nTutorial0 = 1\n"));
+		Play.Do("key DownArrow", "key Return", "key DownArrow", "key Return", "wait 0.6", "key DownArrow", "key RightArrow");
 		Assert.Contains("Selector", Icon(2));
 		Play.Do("key Return", "wait 1.1");
 		Assert.Equal(1, Player.SaveGame.CurrentLevel);
 		Assert.Equal("CUSTOMIZE", Play.State("MainMenu"));
+		for (int i = 0; i < 7; i++) Play.Do("key DownArrow");
+		Play.Do("key RightArrow", "key Return", "wait 0.1");
+		Assert.Equal("Country", Application.loadedLevelName);
 	}
 
 	[Fact]

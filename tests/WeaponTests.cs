@@ -74,6 +74,22 @@ public class WeaponTests
 	}
 
 	[Fact]
+	public void With_a_pad_the_stick_steers_and_X_fires_the_missile_held()
+	{
+		RaceTests.Load(0, RaceTests.SEEN + "Tutorial5 = 1\n", true);
+		Play.Do("wait 8");
+		float side = Me.WheelSet.relativeDistanceFromPath;
+		Play.Do("stick -1", "wait 1.5", "stick 0");
+		Assert.True(Me.WheelSet.relativeDistanceFromPath < side - 1);
+		Me.currentAmmo = 1;
+		Play.Do("wait 0.1");
+		Assert.True(Play.Sprite("MainGUI", "X").Shown);
+		Play.Do("key JoystickButton2");
+		Assert.Single(GameManager_SC.instance.ActiveMissiles);
+		Assert.Equal(0, Me.currentAmmo);
+	}
+
+	[Fact]
 	public void A_wave_hits_the_cars_close_behind_and_an_AI_missile_is_stopped_by_the_shield_then_hit_shows_in_first_person()
 	{
 		RaceTests.Load(0, "Tutorial2 = 1\nTutorial3 = 1\nTutorial7 = 1\n");

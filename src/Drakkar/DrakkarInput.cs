@@ -42,7 +42,7 @@ public static class DrakkarInput
 	public static bool IsInside(DrakkarSprite s) { Read(); return s != null && s.Shown && s.Area.Contains(position); }
 	public static Vector3 GetAcceleration(int i) { return Input.acceleration; }
 
-	static bool Usable(DrakkarSprite s) { return s != null && s.button && s.Shown && s.gui.Focus; }
+	static bool Usable(DrakkarSprite s) { return s != null && (s.button || s.slider) && s.Shown && s.gui.Focus; }
 
 	static bool Confirmed(DrakkarSprite s)
 	{
@@ -106,8 +106,9 @@ public static class DrakkarInput
 	public static bool GUI_Driver_PrevPage() { return Input.GetKeyDown(KeyCode.PageUp) || Input.GetKeyDown(KeyCode.JoystickButton4); }
 
 	/// <summary>
-	/// Moves the selection of a focused GUI with the arrow keys to the nearest button that way,
-	/// within (1 + MaxGUIDriveSkip) sprite sizes to the side; left and right step a selected slider.
+	/// Selects the top left button (or slider) of a focused GUI, then moves the selection with the
+	/// arrow keys to the nearest one that way: one within (1 + MaxGUIDriveSkip) sprite sizes to the
+	/// side goes first, the others only where there is none; left and right step a selected slider.
 	/// </summary>
 	public static void DriveGUI(DrakkarGUI gui)
 	{
@@ -124,7 +125,7 @@ public static class DrakkarInput
 		{
 			selected = null;
 			foreach (DrakkarSprite s in gui.SpriteTable.Values)
-				if (Usable(s) && (selected == null || s.Area.y + s.Area.x < selected.Area.y + selected.Area.x)) selected = s;
+				if (Usable(s) && (selected == null || s.Area.y < selected.Area.y || s.Area.y == selected.Area.y && s.Area.x < selected.Area.x)) selected = s;
 			return;
 		}
 		if (selected.slider && dir.x != 0) return;
@@ -138,8 +139,9 @@ public static class DrakkarInput
 			float dx = a.x + a.width / 2 - from.x - from.width / 2, dy = a.y + a.height / 2 - from.y - from.height / 2;
 			float along = dx * dir.x + dy * dir.y, side = Mathf.Abs(dir.x != 0 ? dy : dx);
 			float reach = (1 + MaxGUIDriveSkip) * (dir.x != 0 ? from.height : from.width);
-			if (along <= 0 || side > reach) continue;
-			if (along + side < bestDist) { bestDist = along + side; best = s; }
+			if (along <= 0) continue;
+			float dist = along + side + (side > reach ? Screen.width + Screen.height : 0);
+			if (dist < bestDist) { bestDist = dist; best = s; }
 		}
 		if (best != null) selected = best;
 	}
