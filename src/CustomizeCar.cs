@@ -65,6 +65,8 @@ public class CustomizeCar : MonoBehaviour
 			MainMenu_SC.instance.PlayClick();
 			Player.SaveGame.Customization.CopyFrom(Car.Customization);
 			Player.Save();
+			if (Player.Multiplayer)
+				MainMenu_SC.instance.SendLook();
 			gui.Focus = false;
 			// A two-player client waits for the server's track; the boss preview is single player.
 			if (Player.Multiplayer && !Player.isServer)
@@ -80,7 +82,7 @@ public class CustomizeCar : MonoBehaviour
 			{
 				gui.HideWithAnim();
 				if (Player.Multiplayer)
-					MainMenu_SC.instance.NView.RPC("RemoteLoadMap", RPCMode.Others, (float)Player.SaveGame.CurrentLevel);
+					GameManager_SC.Send(MainMenu_SC.instance.NView, "RemoteLoadMap", (float)Player.SaveGame.CurrentLevel);
 				Player.LoadLevelFromPlayer = true;
 				LoadingManager.Show(ResourcesList.GetMapNameFromTrack(Player.SaveGame.CurrentLevel));
 			}

@@ -111,34 +111,51 @@ public class GameManager_SC : State_Controller
 		Send("CarState", me.position.x, me.position.y, me.position.z, me.eulerAngles.y, Car_SC.Cars[Player.LocalPlayer].WheelSet.Velocity);
 	}
 
-	// Calls to the other player: by the NetworkView over a LAN, or online as a Play Games message
-	// of the call's number and its numbers.
-	static readonly string[] RemoteCalls = { "RemoteReady", "RemotePause", "RemoteUnpause", "RemoteTaunt", "RemoteFinished", "RemoteLoadMap", "RemoteGoToMenu", "CarState" };
+	/// <summary>
+	/// The calls to the other player, in one numbering for the menus and the race: online, a
+	/// message's first byte is the call's place here.
+	/// </summary>
+	internal static readonly string[] RemoteCalls = { "RemoteReady", "RemotePause", "RemoteUnpause", "RemoteTaunt", "RemoteFinished", "RemoteLoadMap", "RemoteGoToMenu", "CarState", "RemoteCustomization" };
 	bool tauntSent;
 
 	void Send(string call, params float[] args)
 	{
+		Send(NView, call, System.Array.ConvertAll(args, a => (object)a));
+	}
+
+	/// <summary>
+	/// A call to the other player: by the NetworkView over a LAN, or online as a Play Games message
+	/// of the call's number and its arguments, numbers of four bytes and a text last.
+	/// </summary>
+	internal static void Send(NetworkView view, string call, params object[] args)
+	{
 		if (!Player.GCMultiplayer)
 		{
-			NView.RPC(call, RPCMode.Others, System.Array.ConvertAll(args, a => (object)a));
+			view.RPC(call, RPCMode.Others, args);
 			return;
 		}
-		byte[] m = new byte[1 + args.Length * 4];
-		m[0] = (byte)System.Array.IndexOf(RemoteCalls, call);
-		for (int i = 0; i < args.Length; i++)
-			System.BitConverter.GetBytes(args[i]).CopyTo(m, 1 + i * 4);
-		PlayGameServices.sendMessage(m);
+		List<byte> m = new List<byte> { (byte)System.Array.IndexOf(RemoteCalls, call) };
+		foreach (object a in args)
+			m.AddRange(a is string ? System.Text.Encoding.UTF8.GetBytes((string)a) : System.BitConverter.GetBytes((float)a));
+		PlayGameServices.sendMessage(m.ToArray());
+	}
+
+	/// <summary>The other player's message as the target's own call; one that it doesn't answer is dropped.</summary>
+	internal static void Call(MonoBehaviour target, string call, byte[] m)
+	{
+		MethodInfo f = target.GetType().GetMethod(call, BindingFlags.Instance | BindingFlags.NonPublic);
+		if (f == null) return;
+		ParameterInfo[] p = f.GetParameters();
+		object[] args = new object[p.Length];
+		for (int i = 0; i < p.Length; i++)
+			args[i] = p[i].ParameterType == typeof(string) ? (object)System.Text.Encoding.UTF8.GetString(m, 1 + i * 4, m.Length - 1 - i * 4) : System.BitConverter.ToSingle(m, 1 + i * 4);
+		f.Invoke(target, args);
 	}
 
 	public void ProcessGPGMessages()
 	{
 		foreach (byte[] m in PlayGameServices.receiveMessages())
-		{
-			object[] args = new object[(m.Length - 1) / 4];
-			for (int i = 0; i < args.Length; i++)
-				args[i] = System.BitConverter.ToSingle(m, 1 + i * 4);
-			GetType().GetMethod(RemoteCalls[m[0]], BindingFlags.Instance | BindingFlags.NonPublic).Invoke(this, args);
-		}
+			Call(this, RemoteCalls[m[0]], m);
 	}
 
 	[RPC]

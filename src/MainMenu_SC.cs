@@ -71,9 +71,39 @@ public class MainMenu_SC : State_Controller
 		Player.Disconnect();
 	}
 
-	// The engine's word that the other player is gone.
+	// The engine's word that the other player is here, or gone.
+	void OnPlayerConnected()
+	{
+		Player.Connected = true;
+		SendLook();
+	}
+	void OnConnectedToServer() { SendLook(); }
 	void OnPlayerDisconnected() { Get_Msg("disconnected", this); }
 	void OnDisconnectedFromServer() { Get_Msg("disconnected", this); }
+
+	/// <summary>This player's saved look, for its car on the other side.</summary>
+	public void SendLook()
+	{
+		Customization_Set c = Player.SaveGame.Customization;
+		GameManager_SC.Send(NView, "RemoteCustomization", (float)c.CarType, (float)c.Model, (float)c.WheelSet, (float)c.Skin,
+			(float)c.MonkeyProp, c.Pearl ? 1f : 0f, (float)c.Color1, (float)c.Color2, c.Name);
+	}
+
+	/// <summary>The other player's saved look, which its car wears in the race.</summary>
+	[RPC]
+	void RemoteCustomization(float type, float model, float wheels, float skin, float prop, float pearl, float color1, float color2, string name)
+	{
+		Customization_Set c = Player.RemoteCustomization;
+		c.CarType = (int)type;
+		c.Model = (int)model;
+		c.WheelSet = (int)wheels;
+		c.Skin = (int)skin;
+		c.MonkeyProp = (int)prop;
+		c.Pearl = pearl != 0;
+		c.Color1 = (int)color1;
+		c.Color2 = (int)color2;
+		c.Name = name;
+	}
 
 	/// <summary>The server's word to a waiting client: race on this track.</summary>
 	[RPC]
@@ -90,25 +120,37 @@ public class MainMenu_SC : State_Controller
 		PlayGameServices.startMatch(1);
 	}
 
+	/// <summary>
+	/// Signs in, and hears the plugin's word: this player's room is connected (an invite taken
+	/// makes an online game, with this player as the client), then the other player is in it.
+	/// </summary>
 	public void GPGAuthenticaticate()
 	{
 		PlayGameServices.authenticate();
+		PlayGameServices.onRoomConnected = delegate {
+			Player.Multiplayer = Player.GCMultiplayer = true;
+			Player.isServer = IStartedGCGame;
+			Get_Msg("GCconnected", this);
+		};
+		PlayGameServices.onPeerConnected = delegate {
+			Get_Msg("GCmatchOK", this);
+			SendLook();
+		};
 	}
 
-	/// <summary>The online messages' first byte names the message this machine gets.</summary>
+	/// <summary>The other player's calls that the menu answers, by their number in GameManager_SC.RemoteCalls.</summary>
 	public void PopulateOpCodes()
 	{
-		string[] msgs = { "GCconnected", "GCmatchOK", "disconnected", "forceCustom" };
 		opCodes.Clear();
-		for (int i = 0; i < msgs.Length; i++)
-			opCodes[(byte)i] = msgs[i];
+		foreach (string call in new[] { "RemoteLoadMap", "RemoteCustomization" })
+			opCodes[(byte)System.Array.IndexOf(GameManager_SC.RemoteCalls, call)] = call;
 	}
 
 	public void ProcessGPGMessages()
 	{
-		string msg;
+		string call;
 		foreach (byte[] m in PlayGameServices.receiveMessages())
-			if (m.Length > 0 && opCodes.TryGetValue(m[0], out msg))
-				Get_Msg(msg, this);
+			if (opCodes.TryGetValue(m[0], out call))
+				GameManager_SC.Call(this, call, m);
 	}
 }

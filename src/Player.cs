@@ -27,6 +27,7 @@ public static class Player
 	public static bool isServer;
 	public static bool OtherCarFinished;
 	public static string LeaderboardID = "bananas";
+	public static Customization_Set RemoteCustomization = new Customization_Set();
 
 	/// <summary>Loads the save once; later calls keep what is in memory.</summary>
 	public static void Init()

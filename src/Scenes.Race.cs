@@ -65,6 +65,8 @@ public static partial class Scenes
 			car.AI = n != Player.LocalPlayer && !Player.Multiplayer;
 			if (n == Player.LocalPlayer)
 				car.Customization = Player.SaveGame.Customization;
+			else if (Player.Multiplayer)
+				car.Customization.CopyFrom(Player.RemoteCustomization);
 			else if (boss.BossPresent && n == 3)
 			{
 				car.Customization.CopyFrom(ResourcesList.instance.Bosses[boss.BossNumber].Custom);

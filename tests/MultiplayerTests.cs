@@ -42,7 +42,7 @@ public class MultiplayerTests
 	}
 
 	[Fact]
-	public void Create_announces_the_game_and_goes_to_track_select_as_the_server()
+	public void Create_announces_the_game_goes_to_track_select_as_the_server_and_leaving_ends_the_connection()
 	{
 		ToWifi();
 		using (UdpClient other = new UdpClient(new IPEndPoint(IPAddress.Loopback, UDPServer.Port)))
@@ -55,21 +55,58 @@ public class MultiplayerTests
 		Assert.Equal("SELECTLEVEL", Play.State("MainMenu"));
 		Assert.True(Player.isServer && Network.isServer);
 		Assert.Equal(0, Player.LocalPlayer);
+
+		// The engine's word that the joiner is here; this player's look goes to it
+		Network.sent.Clear();
+		MainMenu_SC.instance.gameObject.SendMessage("OnPlayerConnected");
+		Assert.True(Player.Connected);
+		Assert.Contains("RemoteCustomization", Network.sent);
 		Play.Do("tap Back", "wait 1.1");
 		Assert.Equal("MAINMENU", Play.State("MainMenu"));
+		Assert.False(Player.Connected || Network.isServer);
 	}
 
 	[Fact]
-	public void Online_asks_to_sign_in_and_an_invite_sends_the_invited_player_to_customise()
+	public void Online_an_invite_joins_both_menus_which_trade_their_looks_and_the_track_into_the_race()
 	{
-		Play.Start();
+		const string INVITED = "SaveGame.Customization.Color1 = 5\nSaveGame.Customization.Name = Bo\nTutorial0 = 1\n";
+		// The invited player: the room connects, the other player comes in; Confirm waits for the track
+		Play.Start(Play.Save(INVITED));
 		Play.Do("tap Play", "tap Multiplayer", "tap Online");
 		Assert.Contains("Sign in to Google Play Games", Play.Screen);
 		Play.Do("tap OK");
 		Assert.True(Drakkar.D_DrakkarGUI.Table["MultiplayerGUI"].Focus);
-		MainMenu_SC.instance.Get_Msg("GCconnected");
+		PlayGameServices.sent.Clear();
+		PlayGameServices.onRoomConnected();
+		PlayGameServices.onPeerConnected();
 		Assert.Equal("CUSTOMIZE", Play.State("MainMenu"));
 		Assert.Equal(1, Player.LocalPlayer);
+		Play.Do("tap Confirm");
+		Assert.Equal("WAITING_FOR_SERVER", Play.State("MainMenu"));
+		byte[][] fromInvited = PlayGameServices.sent.ToArray();
+
+		// The inviting player (the sign-in's alert answers "gotoGC") picks the track and races the other's look
+		Play.Start(Play.Save("SaveGame.Customization.Color1 = 3\nTutorial0 = 1\n"));
+		MainMenu_SC.instance.Get_Msg("gotoGC");
+		PlayGameServices.sent.Clear();
+		PlayGameServices.onRoomConnected();
+		PlayGameServices.onPeerConnected();
+		PlayGameServices.received.AddRange(fromInvited);
+		Play.Do("wait 1", "tap C11", "wait 1.1", "tap Confirm", "wait 1.5");
+		Assert.Equal("Country", Application.loadedLevelName);
+		Assert.Equal(5, Car_SC.Cars[1].Customization.Color1);
+		Assert.Equal("Bo", Play.Sprite("MainGUI", "2P arrow").Text);
+
+		// The invited player, still customising, reads the track (and not the race's calls) and races the other's look
+		byte[][] fromInviting = PlayGameServices.sent.ToArray();
+		Play.Start(Play.Save(INVITED));
+		PlayGameServices.onRoomConnected();
+		PlayGameServices.onPeerConnected();
+		PlayGameServices.received.AddRange(fromInviting);
+		Play.Do("wait 0.1");
+		Assert.Equal("Country", Application.loadedLevelName);
+		Assert.Equal(3, Car_SC.Cars[0].Customization.Color1);
+		Assert.Equal("PRE_LAUNCH", Play.State("GameManager"));
 	}
 }
 
