@@ -1,7 +1,9 @@
 // Stands in for the Unity player: loads the menu level, runs frames of 1/30 s and feeds the game
-// touches, keys and tilt through the engine stand-in's Input, one command a line:
+// touches, keys, tilt and a pad through the engine stand-in's Input, one command a line:
 //   tap NAME    a touch down and up over sprite NAME (of the focused screen first)
 //   tapat X Y   the same at a screen point, in pixels from the top left
+//   drag X1 Y1 X2 Y2 S  a finger down at X1 Y1 that moves to X2 Y2 over S seconds of frames and
+//               lifts there (the same point twice holds it still)
 //   key NAME    a key press (Escape is the device's back key)
 //   tilt X Y    the accelerometer
 //   stick X     the pad's stick, from -1 (left) to 1 (right)
@@ -59,11 +61,15 @@ static class Program
 			DrakkarSprite s = Find(arg);
 			if (s == null) return "no sprite " + arg + " on screen";
 			Rect a = s.Area;
-			Tap(a.x + a.width / 2, a.y + a.height / 2);
+			Touch(a.x + a.width / 2, a.y + a.height / 2, a.x + a.width / 2, a.y + a.height / 2, 0);
 			return null;
 		case "tapat":
 			float[] p = Numbers(arg);
-			Tap(p[0], p[1]);
+			Touch(p[0], p[1], p[0], p[1], 0);
+			return null;
+		case "drag":
+			float[] d = Numbers(arg);
+			Touch(d[0], d[1], d[2], d[3], d[4]);
 			return null;
 		case "key":
 			KeyCode k;
@@ -102,12 +108,19 @@ static class Program
 		}
 	}
 
-	static void Tap(float x, float y)
+	// A finger down, moved to the end point over the seconds' frames, and up there.
+	static void Touch(float x, float y, float toX, float toY, float seconds)
 	{
-		Vector2 at = new Vector2(x, Screen.height - y);
-		Input.SetTouch(at, TouchPhase.Began);
+		Vector2 from = new Vector2(x, Screen.height - y), to = new Vector2(toX, Screen.height - toY);
+		int frames = Mathf.RoundToInt(seconds / FRAME);
+		Input.SetTouch(from, TouchPhase.Began);
 		Frames.Step(FRAME);
-		Input.SetTouch(at, TouchPhase.Ended);
+		for (int i = 1; i <= frames; i++)
+		{
+			Input.SetTouch(Vector3.Lerp(from, to, (float)i / frames), TouchPhase.Moved);
+			Wait(FRAME);
+		}
+		Input.SetTouch(to, TouchPhase.Ended);
 		Wait(2 * FRAME);
 	}
 

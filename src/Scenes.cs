@@ -32,6 +32,7 @@ public static partial class Scenes
 		Transform expo = Child(customization, "CarExpo").transform;
 		CustomizableCar car = Child(expo.gameObject, "Car").AddComponent<CustomizableCar>();
 		car.MonkeyAnim = Child(car.gameObject, "Monkey").AddComponent<Animation>();
+		car.Targa = Child(car.gameObject, "Targa").AddComponent<CCText>();
 		Camera carCamera = Child(customization, "CarCamera").AddComponent<Camera>();
 
 		CustomizeCar customize = Gui("CustomizeGUI").gameObject.AddComponent<CustomizeCar>();
@@ -56,7 +57,7 @@ public static partial class Scenes
 		menu.AddComponent<NetworkView>();
 		MainMenu_SC sc = menu.AddComponent<MainMenu_SC>();
 		sc.Music = new SoundFX { Clip = "menu music", Type = SoundFX.TYPE.MUSIC, Loop = true };
-		sc.Click = new SoundFX { Clip = "click", Type = SoundFX.TYPE.UI };
+		sc.Click = new SoundFX { Clip = "click", Type = SoundFX.TYPE.SFX };
 		sc.MainMenuGroup = new GameObject("MainMenuGroup");
 		sc.CustomizationGroup = customization;
 		sc.LevelGroup = levels;

@@ -1,13 +1,12 @@
 // Stand-in for the Google Play Games plugin: never signed in, so no match ever starts by itself.
 // The plugin's word that this player's room is connected and that the other player has joined it,
-// and the other player's messages, come only from a test's own call; a submitted score or a sent
-// message is only recorded.
+// and the other player's messages, come only from a test's own call; a sent message is only
+// recorded and a submitted score goes nowhere.
 using System;
 using System.Collections.Generic;
 
 public static class PlayGameServices
 {
-	public static readonly List<string> submitted = new List<string>();
 	public static readonly List<byte[]> sent = new List<byte[]>();
 	public static readonly List<byte[]> received = new List<byte[]>();
 	public static Action onRoomConnected, onPeerConnected;
@@ -25,5 +24,5 @@ public static class PlayGameServices
 		return m;
 	}
 
-	public static void submitScore(string leaderboardId, long score) { submitted.Add(leaderboardId + " " + score); }
+	public static void submitScore(string leaderboardId, long score) { }
 }

@@ -36,7 +36,6 @@ namespace UnityEngine
 	{
 		public Vector2 position, deltaPosition;
 		public TouchPhase phase;
-		public int fingerId;
 	}
 
 	// Fed from outside (the host or a test): one touch, key presses, the accelerometer, the pads
@@ -168,8 +167,7 @@ namespace UnityEngine
 
 	public static class Handheld
 	{
-		public static int vibrations;
-		public static void Vibrate() { vibrations++; }
+		public static void Vibrate() { }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]

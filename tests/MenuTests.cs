@@ -40,8 +40,9 @@ public class MenuTests
 	public void Options_change_the_volumes_and_toggles_by_touch_or_keys_and_are_saved_on_Back()
 	{
 		Play.Start();
-		Play.Do("tap Options", "tapat 540 150", "key DownArrow", "key RightArrow", "key DownArrow", "key DownArrow", "key Return", "tap Quality");
+		Play.Do("tap Options", "tapat 540 150", "key DownArrow", "key RightArrow", "key DownArrow", "key DownArrow", "key Return", "tapat 540 230", "tap Quality");
 		Assert.Contains("sound MainMenu: menu music at 0.35", Play.Screen);
+		Assert.Contains("sound MainMenu: click at 0.25", Play.Screen);
 		Assert.True(Player.SaveGame.Options.TiltToSteer);
 		Assert.Equal(0, QualitySettings.level);
 		Play.Do("tap Back");

@@ -52,9 +52,7 @@ public class RaceTests
 		Load(0, SEEN);
 		Play.Do("wait 8");
 		float side = Me.WheelSet.relativeDistanceFromPath;
-		Input.SetTouch(new Vector2(200, 300), TouchPhase.Began);
-		Play.Do("wait 1.5");
-		Input.SetTouch(new Vector2(200, 300), TouchPhase.Ended);
+		Play.Do("drag 200 420 200 420 1.5");
 		Assert.True(Me.WheelSet.relativeDistanceFromPath < side - 1);
 		side = Me.WheelSet.relativeDistanceFromPath;
 		Player.SaveGame.Options.TiltToSteer = true;

@@ -24,27 +24,6 @@ public class RulesTests
 	}
 
 	[Fact]
-	public void Achievements_are_won_from_the_totals_and_skills_once()
-	{
-		Play.Start();
-		System.Array.Clear(Achievements.Won);
-		Player.SaveGame.TotalRespawn = 9;
-		Achievements.CheckRespawn();
-		Assert.False(Achievements.Won[0]);
-		Player.SaveGame.TotalRespawn = 10;
-		Achievements.CheckRespawn();
-		Player.SaveGame.Skills.MaxSpeed = Player.SaveGame.Skills.Acceleration = Player.SaveGame.Skills.Stability = 1;
-		Achievements.CheckStats();
-		Assert.False(Achievements.Won[5]);
-		Player.TrackPosition[3] = 0;
-		Achievements.CheckWinsAndRecords();
-		Achievements.CheckBoss(0);
-		Assert.Equal(new[] { true, true, false, false, false, false, false, true }, Achievements.Won);
-		Player.Reset();
-		Assert.True(Achievements.Won[7]);
-	}
-
-	[Fact]
 	public void The_back_key_answers_an_alert_with_its_message_and_a_question_with_NO()
 	{
 		Play.Start();

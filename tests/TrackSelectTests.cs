@@ -95,14 +95,10 @@ public class TrackSelectTests
 		Assert.Equal("King Kong", Play.Sprite("BossGUI", "Title").Text);
 		ShowBoss boss = D_DrakkarGUI.Table["BossGUI"].GetComponent<ShowBoss>();
 		Assert.Equal("King Kong", boss.Car.Customization.Name);
+		Assert.Equal("King Kong", boss.Car.Targa.Text);
 
 		float turned = boss.CarExpo.localRotation.eulerAngles.y;
-		Input.SetTouch(new Vector2(640, 360), TouchPhase.Began);
-		Frames.Step(1 / 30f);
-		Input.SetTouch(new Vector2(700, 360), TouchPhase.Moved);
-		Frames.Step(1 / 30f);
-		Input.SetTouch(new Vector2(760, 360), TouchPhase.Ended);
-		Frames.Step(1 / 30f);
+		Play.Do("drag 640 360 760 360 0.1");
 		Assert.NotEqual(turned, boss.CarExpo.localRotation.eulerAngles.y, 1);
 		Play.Do("wait 4.5");
 		turned = boss.CarExpo.localRotation.eulerAngles.y;

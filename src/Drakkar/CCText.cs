@@ -8,8 +8,6 @@ namespace Drakkar.TextBox
 		public string Text = "";
 		internal string shown = "";
 
-		public string Shown { get { return shown; } }
-
 		public void UpdateText() { shown = Text; }
 
 		void LateUpdate()

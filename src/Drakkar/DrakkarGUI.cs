@@ -71,7 +71,7 @@ namespace Drakkar
 		}
 	}
 
-	public enum TimeSlices { RealTime, GameTime }
+	public enum TimeSlices { RealTime }
 
 	public class SpriteState
 	{
@@ -156,11 +156,10 @@ namespace Drakkar
 		public void SetDrivenOffset(float x, float y) { DrivenBy.Offset = new Vector2(x, y); }
 		public bool IsSelectedByDriver() { return DrakkarInput.selected == this; }
 
-		/// <summary>Goes to the state after the given time, on GUI or game time.</summary>
+		/// <summary>Goes to the state after the given time, on GUI time.</summary>
 		public void LerpToState(int target, float time, AnimationCurve curve, TimeSlices slice, SpriteState.StateConfigs config)
 		{
-			if (slice == TimeSlices.RealTime) Tweener.LerpCallGUI(gui, null, t => state = target, time, curve);
-			else Tweener.LerpCall(gui, null, t => state = target, time);
+			Tweener.LerpCallGUI(gui, null, t => state = target, time, curve);
 		}
 	}
 }
