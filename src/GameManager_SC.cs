@@ -44,6 +44,7 @@ public class GameManager_SC : State_Controller
 		Car_SC.Cars = new Car_SC[CarsNumber];
 		Car_SC.SortedCars = new Car_SC[CarsNumber];
 		CleanUp();
+		PlayGameServices.onPeerLeft = OnPlayerDisconnected;
 	}
 
 	public void PlayClick()
@@ -79,7 +80,7 @@ public class GameManager_SC : State_Controller
 		Player.Disconnect();
 	}
 
-	// The engine's word that the other player is gone.
+	// The engine's word, or online the plugin's, that the other player is gone.
 	void OnPlayerDisconnected() { Get_Msg("disconnected", this); }
 	void OnDisconnectedFromServer() { Get_Msg("disconnected", this); }
 

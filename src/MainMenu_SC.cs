@@ -122,7 +122,7 @@ public class MainMenu_SC : State_Controller
 
 	/// <summary>
 	/// Signs in, and hears the plugin's word: this player's room is connected (an invite taken
-	/// makes an online game, with this player as the client), then the other player is in it.
+	/// makes an online game, with this player as the client), then the other player is in it, or gone.
 	/// </summary>
 	public void GPGAuthenticaticate()
 	{
@@ -136,6 +136,7 @@ public class MainMenu_SC : State_Controller
 			Get_Msg("GCmatchOK", this);
 			SendLook();
 		};
+		PlayGameServices.onPeerLeft = OnPlayerDisconnected;
 	}
 
 	/// <summary>The other player's calls that the menu answers, by their number in GameManager_SC.RemoteCalls.</summary>

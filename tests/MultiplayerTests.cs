@@ -108,6 +108,22 @@ public class MultiplayerTests
 		Assert.Equal(3, Car_SC.Cars[0].Customization.Color1);
 		Assert.Equal("PRE_LAUNCH", Play.State("GameManager"));
 	}
+
+	[Fact]
+	public void Online_the_other_player_leaving_the_race_shows_the_lost_connection_and_leaves_the_room()
+	{
+		Play.Start(Play.Save("Tutorial0 = 1\n"));
+		MainMenu_SC.instance.Get_Msg("gotoGC");
+		PlayGameServices.onRoomConnected();
+		PlayGameServices.onPeerConnected();
+		Play.Do("wait 1", "tap C11", "wait 1.1", "tap Confirm", "wait 1.5");
+		Assert.Equal("PRE_LAUNCH", Play.State("GameManager"));
+		PlayGameServices.onPeerLeft();
+		Assert.Contains("Connection lost.", Play.Screen);
+		Play.Do("tap OK", "wait 1.5");
+		Assert.Equal("MAINMENU", Play.State("MainMenu"));
+		Assert.False(Player.Connected || Player.GCMultiplayer);
+	}
 }
 
 public class TwoPlayerRaceTests
