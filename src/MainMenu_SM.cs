@@ -925,7 +925,7 @@ public class MainMenu_SM : StateMachine<MainMenu_SC>
                     }
                 }
                 if (DrakkarInput.Button (D_DrakkarGUI.SPRITE("C12"), (byte)DrakkarInput.TOUCH_STATUS.TOUCH_DOWN)) {
-                    if (!Player.LockedTracks [level + 1]) {
+                    if (level + 1 < Player.LockedTracks.Lenght && !Player.LockedTracks [level + 1]) {
                         sc.PlayClick ();
                         Player.SaveGame.CurrentLevel = level + 1;
                         D_DrakkarGUI.currentGUI.Focus = false;
@@ -938,7 +938,7 @@ public class MainMenu_SM : StateMachine<MainMenu_SC>
                     }
                 }
                 if (DrakkarInput.Button (D_DrakkarGUI.SPRITE("C13"), (byte)DrakkarInput.TOUCH_STATUS.TOUCH_DOWN)) {
-                    if (!Player.LockedTracks [level + 2]) {
+                    if (level + 2 < Player.LockedTracks.Lenght && !Player.LockedTracks [level + 2]) {
                         sc.PlayClick ();
                         Player.SaveGame.CurrentLevel = level + 2;
                         D_DrakkarGUI.currentGUI.Focus = false;
@@ -951,7 +951,7 @@ public class MainMenu_SM : StateMachine<MainMenu_SC>
                     }
                 }
                 if (DrakkarInput.Button (D_DrakkarGUI.SPRITE("C21"), (byte)DrakkarInput.TOUCH_STATUS.TOUCH_DOWN)) {
-                    if (!Player.LockedTracks [level + 3]) {
+                    if (level + 3 < Player.LockedTracks.Lenght && !Player.LockedTracks [level + 3]) {
                         sc.PlayClick ();
                         Player.SaveGame.CurrentLevel = level + 3;
                         D_DrakkarGUI.currentGUI.Focus = false;
@@ -964,7 +964,7 @@ public class MainMenu_SM : StateMachine<MainMenu_SC>
                     }
                 }
                 if (DrakkarInput.Button (D_DrakkarGUI.SPRITE("C22"), (byte)DrakkarInput.TOUCH_STATUS.TOUCH_DOWN)) {
-                    if (!Player.LockedTracks [level + 4]) {
+                    if (level + 4 < Player.LockedTracks.Lenght && !Player.LockedTracks [level + 4]) {
                         sc.PlayClick ();
                         Player.SaveGame.CurrentLevel = level + 4;
                         D_DrakkarGUI.currentGUI.Focus = false;
@@ -977,7 +977,7 @@ public class MainMenu_SM : StateMachine<MainMenu_SC>
                     }
                 }
                 if (DrakkarInput.Button (D_DrakkarGUI.SPRITE("C23"), (byte)DrakkarInput.TOUCH_STATUS.TOUCH_DOWN)) {
-                    if (!Player.LockedTracks [level + 5]) {
+                    if (level + 5 < Player.LockedTracks.Lenght && !Player.LockedTracks [level + 5]) {
                         sc.PlayClick ();
                         Player.SaveGame.CurrentLevel = level + 5;
                         D_DrakkarGUI.currentGUI.Focus = false;

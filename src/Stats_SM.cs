@@ -48,7 +48,7 @@ public class Stats_SM : StateMachine<Stats_SC>
 	/// </summary>
 	void MSG_AddCoinsByAds()
 	{
-		// If no ad is ready nothing happens and focus is not restored here.
+		// If no ad is ready nothing is paid and the screen takes input again at once.
 		if(Advertisement.isReady())
 		{
 			ShowOptions options = new ShowOptions();
@@ -66,6 +66,10 @@ public class Stats_SM : StateMachine<Stats_SC>
 			};
 			
 			Advertisement.Show(null, options);
+		}
+		else
+		{
+			Stats_SC.statsGUI.Focus = true;
 		}
 	}
 	

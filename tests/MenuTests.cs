@@ -89,12 +89,14 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void The_500_banana_offer_does_nothing_while_no_ad_is_ready()
+	public void The_500_banana_offer_pays_nothing_while_no_ad_is_ready_and_the_screen_goes_on()
 	{
 		Play.Start(Play.Save("SaveGame.Ads_CanAddCoins = 1\n"));
 		Play.Do("tap Stats", "tap +500", "tap Yes");
 		Assert.Equal(0, Player.SaveGame.Skills.Bananas);
 		Assert.True(Player.SaveGame.Ads_CanAddCoins);
+		Play.Do("tap Back");
+		Assert.True(D_DrakkarGUI.Table["MenuGUI"].Focus);
 	}
 
 	[Fact]

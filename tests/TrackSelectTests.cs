@@ -45,7 +45,10 @@ public class TrackSelectTests
 	public void The_arrow_keys_and_Return_go_from_the_main_menu_through_an_icon_to_the_race()
 	{
 		Play.Start(Play.Save("Track0.Position = 0\nTutorial0 = 1\n"));
-		Play.Do("key DownArrow", "key Return", "key DownArrow", "key Return", "wait 0.6", "key DownArrow", "key RightArrow");
+		Play.Do("key DownArrow", "key Return", "key DownArrow", "key Return", "wait 0.6", "key PageDown", "wait 0.5");
+		Play.Do("key DownArrow", "key RightArrow", "key RightArrow", "key Return", "wait 1.1");
+		Assert.Equal("SELECTLEVEL", Play.State("MainMenu"));
+		Play.Do("key PageUp", "wait 0.5", "key LeftArrow");
 		Assert.Contains("Selector", Icon(2));
 		Play.Do("key Return", "wait 1.1");
 		Assert.Equal(1, Player.SaveGame.CurrentLevel);
