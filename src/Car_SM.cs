@@ -93,12 +93,11 @@ public class Car_SM : StateMachine<Car_SC>
         anim = Car_SC.Taunts[ sc.Params.P1 ];
         sc.MonkeyAnim.CrossFade( anim, 0.1F );
         sc._audioM.AddRandomSound( sc.Sounds.Taunts, 4 );
-        // The reset targets the local player's car, not this one, and uses that car's clip length.
         // The delay is timed to when the taunt animation ends.
         Tweener.DelayCall( this, delegate ( float t )
         {
-            Car_SC.Cars[ Player.LocalPlayer ].taunting = false;
-        }, Car_SC.Cars[ Player.LocalPlayer ].MonkeyAnim[ anim ].length );
+            sc.taunting = false;
+        }, sc.MonkeyAnim[ anim ].length );
     }
 
     private void MSG_TauntEnd()
@@ -284,7 +283,7 @@ public class Car_SM : StateMachine<Car_SC>
 		float fi = 0.0F;
 		// The leader compares itself with the car in second place and moves 2 units to the side
 		// away from that car when it is within 50 units. Any other car compares itself with the
-		// car one place behind it, clamped to the last index, and moves 2.5 units to the side.
+		// car one place behind it, clamped to the last index, and moves 2.5 units away from it.
 		// With only one car, SortedCars[1] does not exist.
 		if ( sc.RacePosition == 0 )
 		{
@@ -297,7 +296,7 @@ public class Car_SM : StateMachine<Car_SC>
 			int next = Mathf.Clamp( sc.RacePosition + 1, 0, Car_SC.SortedCars.Length - 1 );
 			float diff = Mathf.Abs( sc.lengthFromStart - Car_SC.SortedCars[ next ].lengthFromStart );
 			
-			if ( diff < 50.0F ) fi = Car_SC.SortedCars[ next ].WheelSet.relativeDistanceFromPath < 0 ? -2.5F : 2.5F;
+			if ( diff < 50.0F ) fi = Car_SC.SortedCars[ next ].WheelSet.relativeDistanceFromPath < 0 ? 2.5F : -2.5F;
 		}
 		
 		sc._transform.position = p + sc._transform.right * fi;

@@ -537,6 +537,7 @@ public class GameManager_SM : Drakkar.StateMachine<GameManager_SC> {
 	
 	void Finish_StateTimer() {
 		Resume_SC.Show(sc);
+		sc.multiplayerResumeShow = true;
 	}
 	
 	void Finish_StateUpdate() {
