@@ -1,8 +1,5 @@
 using UnityEngine;
 using Drakkar;
-using FSM = Drakkar.StateMachine;
-using SC = Drakkar.State_Controller;
-using T = Drakkar.Tweener;
 
 /// <summary>
 /// State machine for the chase camera; the state logic reads and writes the Camera_SC held in sc,

@@ -175,7 +175,7 @@ public class Resume_SM : StateMachine<Resume_SC> {
 		float gTime = GameManager_SC.instance.RaceTime;
 		int min = Mathf.FloorToInt(gTime / 60);
 		int sec = Mathf.FloorToInt(gTime) - min * 60;
-		int mil = Mathf.FloorToInt (100 * (gTime - (float)min - (float)sec));
+		int mil = Mathf.FloorToInt (100 * (gTime - min - sec));
 		sc.s_Time.SetText( string.Format("{0:00}:{1:00}:{2:00}", min, sec, ((mil)%100)));
 		if (Player.TrackTime[Player.SaveGame.CurrentLevel] < 1000000 && Player.TrackTime[Player.SaveGame.CurrentLevel] > gTime) {
 			sc.s_TimeRecord.SetEnable(true);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Enumerator = System.Linq.Enumerable;
 using Drakkar;
 using Drakkar.TextBox;
 
@@ -87,7 +86,7 @@ public class TrackIconGenerator : MonoBehaviour
 			
 			Prize.SetActive(Player.BossList[level].BossPresent);
 			
-			LevelNumber.Text = ((int)(level + 1)).ToString();
+			LevelNumber.Text = (level + 1).ToString();
 			TrackLength.Text =  (Mathf.FloorToInt(track.RoadLength)).ToString()+" mt";
 			SetTime();
 			
