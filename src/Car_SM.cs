@@ -92,7 +92,7 @@ public class Car_SM : StateMachine<Car_SC>
 
         anim = Car_SC.Taunts[ sc.Params.P1 ];
         sc.MonkeyAnim.CrossFade( anim, 0.1F );
-        sc._audioM.AddRandomSound( sc.Sounds.Taunts, 4 );
+        sc._audioM.AddRandomSound( sc.Sounds.Taunts, (int) SOUND_CHANNEL.FAF );
         // The delay is timed to when the taunt animation ends.
         Tweener.DelayCall( this, delegate ( float t )
         {
@@ -119,7 +119,7 @@ public class Car_SM : StateMachine<Car_SC>
 
         sc.MonkeyAnim.Play( "Hit" );
 
-        sc._audioM.AddRandomSound( sc.Sounds.Hits, 4 );
+        sc._audioM.AddRandomSound( sc.Sounds.Hits, (int) SOUND_CHANNEL.FAF );
 
         if ( sc.IsFollowedByCamera() ) Handheld.Vibrate();
     }
@@ -129,7 +129,7 @@ public class Car_SM : StateMachine<Car_SC>
         sc.canRun = true;
 
         sc.MonkeyAnim.CrossFade( "Run", 0.2F );
-        sc._audioM.PlaySound( sc.Sounds.EngineRun, 0 );
+        sc._audioM.PlaySound( sc.Sounds.EngineRun, (int) SOUND_CHANNEL.ENGINE );
 
         sc.WheelSet.skidTime = Random.Range( 1.0F, 1.5F );
     }
@@ -179,7 +179,7 @@ public class Car_SM : StateMachine<Car_SC>
 
         sc.EngineSound = Random.Range( -0.1F, 0.1F );
         sc.defaultEngineVolume = sc.Sounds.EngineRun.Volume;
-        sc._audioM.PlaySound( sc.Sounds.EngineIdle, 0 );
+        sc._audioM.PlaySound( sc.Sounds.EngineIdle, (int) SOUND_CHANNEL.ENGINE );
     }
 
     #endregion //EVENTS
@@ -251,7 +251,7 @@ public class Car_SM : StateMachine<Car_SC>
 		sc.MonkeyAnim[ "RTurn" ].enabled = false;
 		
 		sc.MonkeyAnim.CrossFade( "Flip", 0.1F);
-        sc._audioM.AddSound( sc.Sounds.MonkeyPanic, 4 );
+        sc._audioM.AddSound( sc.Sounds.MonkeyPanic, (int) SOUND_CHANNEL.FAF );
 		
 		sc.stalls++;
     }
@@ -365,9 +365,9 @@ public class Car_SM : StateMachine<Car_SC>
         {
 		    Camera_SC.instance.Get_Msg( "finish", sc );
 		    GameManager_SC.instance.Get_Msg( "finish", sc );
-			sc._audioM.AddSound( sc.Sounds.FinishFlash, 4 );
+			sc._audioM.AddSound( sc.Sounds.FinishFlash, (int) SOUND_CHANNEL.FAF );
 
-            if ( sc.RacePosition == 0 ) sc._audioM.AddSound( sc.Sounds.Confetti, 4 );
+            if ( sc.RacePosition == 0 ) sc._audioM.AddSound( sc.Sounds.Confetti, (int) SOUND_CHANNEL.FAF );
         }
 
 		// Position 0 wins, positions 1 and 2 play the "Second" animation, and everyone else plays

@@ -113,7 +113,7 @@ public class GameManager_SM : Drakkar.StateMachine<GameManager_SC> {
 	}
 	
 	void MSG_MusicVolume() {
-		sc.audioM.SetVolume(0, Player.SaveGame.Options.Music);
+		sc.audioM.SetVolume((byte)Drakkar.AudioManager.Channel.MUSIC, Player.SaveGame.Options.Music);
 	}
 
 	void MSG_SfxVolume() {
@@ -131,7 +131,7 @@ public class GameManager_SM : Drakkar.StateMachine<GameManager_SC> {
 		GameManager_SC.PauseSounds();
 		
 		// Marks the tutorial as seen, so it is only shown once.
-		Player.Tutorials[3] = true;
+		Player.Tutorials[(int)TUTORIALS.BONUSES] = true;
 		
 		// Tutorial bonus
 		sc._guiAnimation["RaceTut"].speed = 1.0F;
@@ -154,7 +154,7 @@ public class GameManager_SM : Drakkar.StateMachine<GameManager_SC> {
 		Drakkar.DrakkarTime.SetPause(true);
 		GameManager_SC.PauseSounds();
 		
-		Player.Tutorials[6] = true;
+		Player.Tutorials[(int)TUTORIALS.WARNING] = true;
 		
 		// Tutorial warning
 		sc._guiAnimation["RaceTut"].speed = 1.0F;
@@ -324,11 +324,11 @@ public class GameManager_SM : Drakkar.StateMachine<GameManager_SC> {
 		if (!Player.Multiplayer && Player.Tutorials != null) {
 			// TILT
 			if (Player.SaveGame.Options.TiltToSteer) {
-				if (!Player.Tutorials[4]) {
+				if (!Player.Tutorials[(int)TUTORIALS.TILTING]) {
 					Drakkar.DrakkarTime.SetPause(true);
 					GameManager_SC.PauseSounds();
 					
-					Player.Tutorials[4] = true;
+					Player.Tutorials[(int)TUTORIALS.TILTING] = true;
 					
 					// Tutorial racing
 					sc._guiAnimation["RaceTut"].speed = 1.0F;
@@ -348,11 +348,11 @@ public class GameManager_SM : Drakkar.StateMachine<GameManager_SC> {
 			}
 			// JOYPAD
 			else if(DrakkarJoypad.JoyPad) {
-				if (!Player.Tutorials[5]) {
+				if (!Player.Tutorials[(int)TUTORIALS.RACE_JOYPAD]) {
 					Drakkar.DrakkarTime.SetPause(true);
 					GameManager_SC.PauseSounds();
 					
-					Player.Tutorials[5] = true;
+					Player.Tutorials[(int)TUTORIALS.RACE_JOYPAD] = true;
 					
 					// Tutorial racing
 					sc._guiAnimation["RaceTut"].speed = 1.0F;
@@ -372,11 +372,11 @@ public class GameManager_SM : Drakkar.StateMachine<GameManager_SC> {
 			}
 			// TOUCH
 			else {
-				if (!Player.Tutorials[2]) {
+				if (!Player.Tutorials[(int)TUTORIALS.RACING]) {
 					Drakkar.DrakkarTime.SetPause(true);
 					GameManager_SC.PauseSounds();
 					
-					Player.Tutorials[2] = true;
+					Player.Tutorials[(int)TUTORIALS.RACING] = true;
 					
 					// Tutorial racing
 					sc._guiAnimation["RaceTut"].speed = 1.0F;
@@ -422,7 +422,7 @@ public class GameManager_SM : Drakkar.StateMachine<GameManager_SC> {
 	}
 	
 	void StartMusic(float t) {
-		sc.audioM.PlaySound(Camera_SC.instance.Music, 0);
+		sc.audioM.PlaySound(Camera_SC.instance.Music, (byte)Drakkar.AudioManager.Channel.MUSIC);
 		MSG_MusicVolume();
 	}
 	
@@ -458,11 +458,11 @@ public class GameManager_SM : Drakkar.StateMachine<GameManager_SC> {
 		if(!Player.Multiplayer && Player.Tutorials != null) {
 			// The camera tutorial shows once, after the followed car has covered more than 200
 			// units from the start.
-			if(!Player.Tutorials[7] && Car_SC.Cars[Camera_SC.instance.FollowingPlayerNumber].lengthFromStart > 200.0F) {
+			if(!Player.Tutorials[(int)TUTORIALS.CAMERA_CHANGE] && Car_SC.Cars[Camera_SC.instance.FollowingPlayerNumber].lengthFromStart > 200.0F) {
 				Drakkar.DrakkarTime.SetPause(true);
 				GameManager_SC.PauseSounds();
 				
-				Player.Tutorials[7] = true;
+				Player.Tutorials[(int)TUTORIALS.CAMERA_CHANGE] = true;
 				
 				// Tutorial camera
 				sc._guiAnimation["RaceTut"].speed = 1.0F;

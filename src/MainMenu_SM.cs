@@ -689,8 +689,8 @@ public class MainMenu_SM : StateMachine<MainMenu_SC>
         // At most one tutorial runs per visit. Its flag is set before it is shown, so it never
         // repeats even if the player leaves mid-way. The stats tutorial waits until a skill can be
         // raised.
-        if (!Player.Tutorials [0]) {
-            Player.Tutorials [0] = true;
+        if (!Player.Tutorials [(int)TUTORIALS.CUSTOMIZATION]) {
+            Player.Tutorials [(int)TUTORIALS.CUSTOMIZATION] = true;
             D_DrakkarGUI.SPRITE("Tut1_Title").SetText(DrakkarText.Tables ["Tutorials"] [0]["<customize_title>"]);
             D_DrakkarGUI.SPRITE("Tut1_Text").SetText(DrakkarText.Tables ["Tutorials"] [0]["<customize_text>"]);
             if (DrakkarJoypad.JoyPad) {
@@ -707,8 +707,8 @@ public class MainMenu_SM : StateMachine<MainMenu_SC>
             // if it was left reversed or part-way.
             D_DrakkarGUI.currentGUI.animation["CustomTut"].normalizedTime = 0.0f;
             D_DrakkarGUI.currentGUI.animation["CustomTut"].speed = 1.0f;
-        } else if (!Player.Tutorials [1] && Stats_SC.CanIncreaseSkills ()) {
-            Player.Tutorials [1] = true;
+        } else if (!Player.Tutorials [(int)TUTORIALS.STATS] && Stats_SC.CanIncreaseSkills ()) {
+            Player.Tutorials [(int)TUTORIALS.STATS] = true;
             D_DrakkarGUI.SPRITE("Tut1_Title").SetText (DrakkarText.Tables ["Tutorials"] [0]["<stats_title>"]);
             D_DrakkarGUI.SPRITE("Tut1_Text").SetText (DrakkarText.Tables ["Tutorials"] [0]["<stats_text>"]);
             if (DrakkarJoypad.JoyPad) {
