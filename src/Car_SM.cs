@@ -7,69 +7,69 @@ public class Car_SM : StateMachine<Car_SC>
 
     private void Awake()
     {
-        base.Init_StateMachine( (byte) STATES.NUM_STATES, (byte) InitialState );
+        Init_StateMachine( (byte) STATES.NUM_STATES, (byte) InitialState );
     }
 
     protected override void Setup_States()
     {
-        base.Set_Event( SM_MACHINE_EVENT.FIRST_BOOT, FirstBoot ); // 0
+        Set_Event( SM_MACHINE_EVENT.FIRST_BOOT, FirstBoot ); // 0
 
-        base.Set_Event( SM_MACHINE_EVENT.EXTERNAL_UPDATE, ExternalUpdate ); // 3
+        Set_Event( SM_MACHINE_EVENT.EXTERNAL_UPDATE, ExternalUpdate ); // 3
 
-        base.Register_Msg( "run", MSG_StartRace );
+        Register_Msg( "run", MSG_StartRace );
 
-        base.Register_Msg( "hit", MSG_Hit );
+        Register_Msg( "hit", MSG_Hit );
 
-        base.Register_Msg( "idleAnim", MSG_IdleAnim );
+        Register_Msg( "idleAnim", MSG_IdleAnim );
 
-        base.Register_Msg( "tauntEnd", MSG_TauntEnd ); // If the monkey is interrupted while in taunt.
+        Register_Msg( "tauntEnd", MSG_TauntEnd ); // If the monkey is interrupted while in taunt.
 
-        base.Register_Msg( "finish", delegate()
+        Register_Msg( "finish", delegate()
         {
-            base.Change_State( (byte) STATES.FINISH );
+            Change_State( (byte) STATES.FINISH );
         } );
 
         #region INIT
         {
-            base.Edit_State( (byte) STATES.INIT );
+            Edit_State( (byte) STATES.INIT );
 
-            base.Set_State_Event( SM_STATE_EVENT.ENTER, Init_StateEnter );
+            Set_State_Event( SM_STATE_EVENT.ENTER, Init_StateEnter );
         }
         #endregion //INIT
 
         #region RUN
         {
-            base.Edit_State( (byte) STATES.RUN );
+            Edit_State( (byte) STATES.RUN );
             
-            base.Set_State_Event( SM_STATE_EVENT.ENTER, Run_StateEnter );
-            base.Set_State_Event( SM_STATE_EVENT.UPDATE, Run_StateUpdate );
+            Set_State_Event( SM_STATE_EVENT.ENTER, Run_StateEnter );
+            Set_State_Event( SM_STATE_EVENT.UPDATE, Run_StateUpdate );
 
-            base.Register_State_Msg( "taunt", MSG_Taunt );
+            Register_State_Msg( "taunt", MSG_Taunt );
         }
         #endregion //RUN
         #region STALL
         {
-            base.Edit_State( (byte) STATES.STALL );
+            Edit_State( (byte) STATES.STALL );
 
-            base.Set_State_Event( SM_STATE_EVENT.ENTER, Stall_StateEnter );
-            base.Set_State_Event( SM_STATE_EVENT.EXIT, Stall_StateExit );
-            base.Set_State_Event( SM_STATE_EVENT.TIMER, Stall_StateTimer );
+            Set_State_Event( SM_STATE_EVENT.ENTER, Stall_StateEnter );
+            Set_State_Event( SM_STATE_EVENT.EXIT, Stall_StateExit );
+            Set_State_Event( SM_STATE_EVENT.TIMER, Stall_StateTimer );
         }
         #endregion
         #region FINISH
         {
-            base.Edit_State( (byte) STATES.FINISH );
+            Edit_State( (byte) STATES.FINISH );
 
-            base.Set_State_Event( SM_STATE_EVENT.ENTER, Finish_StateEnter );
-            base.Set_State_Event( SM_STATE_EVENT.UPDATE, Finish_StateUpdate );
+            Set_State_Event( SM_STATE_EVENT.ENTER, Finish_StateEnter );
+            Set_State_Event( SM_STATE_EVENT.UPDATE, Finish_StateUpdate );
         }
         #endregion //FINISH
         #region POSTSTALL
         {
-            base.Edit_State( (byte) STATES.POST_STALL );
+            Edit_State( (byte) STATES.POST_STALL );
 
-            base.Set_State_Event( SM_STATE_EVENT.ENTER, PostStall_StateEnter );
-            base.Set_State_Event( SM_STATE_EVENT.UPDATE, PostStall_StateUpdate );
+            Set_State_Event( SM_STATE_EVENT.ENTER, PostStall_StateEnter );
+            Set_State_Event( SM_STATE_EVENT.UPDATE, PostStall_StateUpdate );
         }
         #endregion
     }
@@ -175,7 +175,7 @@ public class Car_SM : StateMachine<Car_SC>
         sc.MissileSpot = sc._transform.FindChild( "Missile Spot" );
 
         // Entering INIT here runs GUI and car setup before the idle engine sound starts below.
-        base.Change_State( (byte) STATES.INIT );
+        Change_State( (byte) STATES.INIT );
 
         sc.EngineSound = Random.Range( -0.1F, 0.1F );
         sc.defaultEngineVolume = sc.Sounds.EngineRun.Volume;
@@ -199,7 +199,7 @@ public class Car_SM : StateMachine<Car_SC>
 		
         // Same guard as in FirstBoot. INIT moves on to RUN at once, but driving stays off until
         // the "run" message sets canRun.
-        if ( GameManager_SC.CarsNumber > sc.PlayerNumber ) base.Change_State( (byte) STATES.RUN );
+        if ( GameManager_SC.CarsNumber > sc.PlayerNumber ) Change_State( (byte) STATES.RUN );
 
         // A random start offset for the AI action schedule, so AI cars do not all act on the same
         // frame.
@@ -229,7 +229,7 @@ public class Car_SM : StateMachine<Car_SC>
         if ( sc.canRun ) sc.DrivingControls();
 
         sc.DetectDamage();
-        if ( sc.DetectStall() ) base.Change_State( (byte) STATES.STALL );
+        if ( sc.DetectStall() ) Change_State( (byte) STATES.STALL );
 
         sc.Missile_Warning();
     }
