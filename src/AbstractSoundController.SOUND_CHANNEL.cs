@@ -3,7 +3,6 @@
 /// </summary>
 public enum SOUND_CHANNEL
 {
-    // Fields
     ENGINE = 0,
     SKIDS = 1,
     OFFROAD = 2,

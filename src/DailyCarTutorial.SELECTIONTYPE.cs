@@ -3,7 +3,6 @@
 /// </summary>
 public enum SELECTIONTYPE
 {
-    // Fields
     COLOR1 = 0,
     COLOR2 = 1,
     TYPE = 2,

@@ -3,7 +3,6 @@
 /// </summary>
 public enum TUTORIALS
 {
-    // Fields
     CUSTOMIZATION = 0,
     STATS = 1,
     RACING = 2,

@@ -3,7 +3,6 @@
 /// </summary>
 public enum TRACK_TYPE
 {
-    // Fields
     COUNTRY_CLEAR = 0,
     COUNTRY_SUNSET = 1,
     COUNTRY_NIGHT = 2,
