@@ -124,7 +124,7 @@ public class MainMenu_SC : State_Controller
 	/// Signs in, and hears the plugin's word: this player's room is connected (an invite taken
 	/// makes an online game, with this player as the client), then the other player is in it, or gone.
 	/// </summary>
-	public void GPGAuthenticaticate()
+	public void GPGAuthenticate()
 	{
 		PlayGameServices.authenticate();
 		PlayGameServices.onRoomConnected = delegate {

@@ -312,7 +312,7 @@ public class MainMenu_SM : StateMachine<MainMenu_SC>
 
         //GPG SIGNACATURE
         DDebug.Log ("GPS Login");
-        sc.GPGAuthenticaticate ();
+        sc.GPGAuthenticate ();
         // Opcodes are set up at boot, before ExternalUpdate can process the first online message.
         sc.PopulateOpCodes ();
 
