@@ -67,12 +67,12 @@ public class GameManager_SC : State_Controller
 
 	void PauseMusic()
 	{
-		audioM.channels[0].Pause();
+		audioM.channels[(int)AudioManager.Channel.MUSIC].Pause();
 	}
 
 	void ResumeMusic()
 	{
-		audioM.channels[0].UnPause();
+		audioM.channels[(int)AudioManager.Channel.MUSIC].UnPause();
 	}
 
 	public void Disconnect()
