@@ -547,7 +547,6 @@ public class GameManager_SM : Drakkar.StateMachine<GameManager_SC> {
 		if(Player.Multiplayer && !sc.multiplayerResumeShow && Player.OtherCarFinished) {
 			Stop_Timer();
 			Finish_StateTimer();
-			sc.multiplayerResumeShow = true;
 		}
 	}
 	
